@@ -81,7 +81,7 @@ public sealed class LevelController : MonoBehaviour {
         }
 
         if (GetComponent<TracksManager>() == null) {
-            gameObject.AddComponent<TracksManager>().connectAllTracks(levelEditorMode ? PlayMode.Level_Editor : PlayMode.Play);
+            gameObject.AddComponent<TracksManager>().connectAllTracks(levelEditorMode ? PlayMode.levelEditor : PlayMode.classic);
 
         }
         // Static meshes are combined last, after tracks have been connected.

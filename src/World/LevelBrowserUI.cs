@@ -265,9 +265,9 @@ internal class LevelBrowserUI : MonoBehaviour {
         }
         
         // we have the level file, pass it to the editor and go there
-        World.LevelEditor.EditorController.playOnlineLevelMode = true;
-        World.LevelEditor.EditorController.onlineLevelJson = fileRequest.levelJson;
-        World.LevelEditor.EditorController.onlineLevelId = level.id;
+        LevelEditor.EditorController.playOnlineLevelMode = true;
+        LevelEditor.EditorController.onlineLevelJson = fileRequest.levelJson;
+        LevelEditor.EditorController.onlineLevelId = level.id;
         Data.data().steam.setAchievementOnlineLevelDownloaded();
         // levelDownloadCoroutine is left set, keeping input locked until the scene changes.
         GetComponent<ChangeScene>().goToEditor(true);

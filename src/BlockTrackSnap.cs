@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker: a track placement touching a connector with this component is refused.
+/// </summary>
+public class BlockTrackSnap : MonoBehaviour {
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FastSpin : MonoBehaviour {
+	public void startSpinning() {
+		throw new System.NotImplementedException();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GreyifyAnimation : MonoBehaviour {
+	public void setGrey(float amount) {
+		throw new System.NotImplementedException();
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class IndicatorArrows : MonoBehaviour {
+	public bool animating;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LanguageScreen : MonoBehaviour {
+	public Sprite flagForLanguage(SystemLanguage language) {
+		throw new System.NotImplementedException();
+	}
+}

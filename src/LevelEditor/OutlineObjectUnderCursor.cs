@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace LevelEditor {
+public class OutlineObjectUnderCursor : MonoBehaviour {
+}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace LevelEditor {
+public class PieceBundle : ScriptableObject {
+	public string id;
+	public Sprite sprite;
+	public Sprite selectedIslandSprite;
+	public Sprite deselectedIslandSprite;
+	public AudioClip music;
+}
+}

@@ -1,0 +1,5 @@
+namespace LevelEditor {
+public class WagonProperties {
+	public WagonConnection[] connections = new WagonConnection[0];
+}
+}

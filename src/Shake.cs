@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Shake : MonoBehaviour {
+	public void perform() {
+		throw new System.NotImplementedException();
+	}
+}

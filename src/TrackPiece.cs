@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TrackPiece : MonoBehaviour {
+	public TrackConnector startConnector;
+	public TrackConnector endConnector;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TrackSwitch : MonoBehaviour {
+	public void initialConnect() {
+		throw new System.NotImplementedException();
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// Starts the game afresh through the host, with its own Steam stand-in folder.
+public abstract class GameTest : IDisposable {
+    protected readonly string steamFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+    protected GameTest() {
+        Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", steamFolder);
+        EngineHost.reset();
+        EngineHost.output = null;
+        Example.Game.setup();
+    }
+
+    /// The game quits and starts again on the same Steam folder.
+    protected void restart() {
+        EngineHost.reset();
+        Example.Game.setup();
+    }
+
+    protected static Data data { get { return Data.data(); } }
+
+    protected void loadAndRun(string scene, int frames = 2) {
+        EngineHost.loadScene(scene);
+        EngineHost.frames(frames);
+    }
+
+    public void Dispose() {
+        EngineHost.reset();
+        if (Directory.Exists(steamFolder)) Directory.Delete(steamFolder, true);
+    }
+}
