@@ -2,12 +2,21 @@ using UnityEngine;
 
 namespace LevelEditor {
 public class EditorAudio : MonoBehaviour {
+	[SerializeField] private AudioSource audioSource;
+	[SerializeField] private AudioClip buildSound;
+	[SerializeField] private AudioClip demolishSound;
+
 	public void playBuildSound(PieceInstance instance) {
-		throw new System.NotImplementedException();
+		play(buildSound);
 	}
 
 	public void playDemolishSound(PieceInstance instance) {
-		throw new System.NotImplementedException();
+		play(demolishSound);
+	}
+
+	private void play(AudioClip clip) {
+		audioSource.clip = clip;
+		audioSource.Play();
 	}
 }
 }

@@ -14,10 +14,21 @@ public class PieceInstance {
 		this.piece = piece;
 	}
 
+	/// <summary>
+	/// Setting the properties also shows them on the station of the piece's editor object.
+	/// </summary>
 	public StationProperties stationProperties {
 		get { return _stationProperties; }
 		set {
-			throw new System.NotImplementedException();
+			_stationProperties = value;
+			Station station = gameObject != null ? gameObject.GetComponent<Station>() : null;
+			if (station != null) {
+				station.type = value.type;
+				station.generateType0 = value.generateType0;
+				station.generateType1 = value.generateType1;
+				station.generateType2 = value.generateType2;
+				station.generateType3 = value.generateType3;
+			}
 		}
 	}
 }

@@ -69,7 +69,7 @@ namespace LevelEditor
                     darken.fadeOut();
                 }
 
-                GetComponent<Pop>().perform();
+                GetComponent<Pop>().perform(@out: true);
             }
         }
 

@@ -1,0 +1,130 @@
+using System.Linq;
+using LevelEditor;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class EditorTests : GameTest {
+    EditorController editor;
+    CustomLevel level { get { return editor.level; } }
+
+    public EditorTests() {
+        EngineHost.loadScene("Level editor");
+        data.unlockPieceBundle(Resources.Load<PieceBundle>("Bundles/classic"));
+        EngineHost.frames(2);
+        editor = Object.FindObjectOfType<EditorController>();
+    }
+
+    static void pick(string piece) { EngineHost.call("LevelEditorUI", "selectPiece", "Pieces/" + piece); }
+    static void at(float x, float z) {
+        Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(x, 0, z));
+        EngineHost.mouse(s.x, s.y);
+        EngineHost.step();
+    }
+    static void press(int button = 0, bool down = true) { EngineHost.mouseButton(button, down); EngineHost.step(); }
+    static void click(float x, float z, int button = 0) { at(x, z); press(button); press(button, false); }
+    static T find<T>(string name) { return EngineHost.find(name).GetComponent<T>(); }
+    static GameObject cursor { get { return find<EditorCursor>("Editor input").cursorObject; } }
+
+    [Fact]
+    public void placesOnTheGridRotatesFlipsAndRefusesDuplicates() {
+        pick("tree");
+        click(2.3f, 1.2f, 1);
+        click(2.3f, 1.2f, 1);
+        click(2.3f, 1.2f);
+        var tree = level.placedPieces.Single();
+        Assert.Equal(new Vector3(2, 0, 1), tree.gameObject.transform.position);
+        Assert.Equal(0, tree.rotation);
+        click(2.3f, 1.2f);
+        Assert.Single(level.placedPieces);
+        Assert.Equal(cursor, find<OutlineEffect>("Main Camera").target);
+
+        pick("station");
+        EngineHost.call("LevelEditorUI", "flipPiece");
+        click(-3, 1, 1);
+        click(-3, 1, 1);
+        click(-3, 1);
+        var station = level.placedPieces.Last();
+        Assert.Equal(180, station.rotation);
+        Assert.True(station.flipped && station.gameObject.transform.localScale.x < 0);
+    }
+
+    [Fact]
+    public void deleteModeDeletesByClickAndDrag() {
+        pick("tree");
+        for (int x = 0; x < 4; x++) click(x + 0.2f, 0.2f);
+        EngineHost.click("Delete");
+        Assert.Equal("Bulldozer(Clone)", cursor.name);
+        click(0.2f, 0.2f);
+        Assert.Equal(3, level.placedPieces.Count);
+        at(1.2f, 0.2f);
+        press();
+        at(2.2f, 0.2f);
+        at(3.2f, 0.2f);
+        press(0, false);
+        Assert.Empty(level.placedPieces);
+    }
+
+    [Fact]
+    public void stationPanelSetsColoursAndClosesOnClickElsewhere() {
+        pick("station");
+        click(1.2f, 1.2f);
+        EngineHost.keys(KeyCode.Escape);
+        EngineHost.step();
+        click(1.2f, 1.2f);
+        var panel = EngineHost.find("Station panel");
+        EngineHost.click("Station colour 3");
+        EngineHost.click("Passenger colour 2");
+        var station = level.placedPieces.Single();
+        Assert.Equal(2, station.gameObject.GetComponent<Station>().type);
+        Assert.True(station.stationProperties.generateType1);
+        Assert.Equal(1, find<Image>("Station colour 3").color.a);
+        Assert.Equal(0.6f, find<Image>("Station colour 1").color.a);
+        Assert.Equal(1, find<Image>("Passenger colour 2").color.a);
+        click(6, 6);
+        EngineHost.seconds(1);
+        Assert.False(panel.activeSelf);
+    }
+
+    [Fact]
+    public void soundsParticlesMusicHotkeysTipsThemesAndNew() {
+        var audio = find<AudioSource>("Editor audio");
+        pick("tree");
+        click(1.2f, 1.2f);
+        Assert.Equal("build", audio.clip.name);
+        Assert.Single(EngineHost.find("Editor particles").GetComponentsInChildren<ParticleSystem>());
+        Assert.True(find<AudioSource>("Editor music").isPlaying);
+        EngineHost.keys(KeyCode.Delete);
+        EngineHost.step();
+        click(1.2f, 1.2f);
+        Assert.Equal("demolish", audio.clip.name);
+
+        EngineHost.click("winter theme");
+        Assert.True(EngineHost.find("Locked").activeSelf);
+        Assert.Equal("classic", level.theme.id);
+        pick("tree");
+        click(1.2f, 1.2f);
+        EngineHost.keys(KeyCode.N);
+        EngineHost.step();
+        Assert.Single(level.placedPieces);
+        EngineHost.keys(KeyCode.LeftControl, KeyCode.N);
+        EngineHost.step();
+        Assert.Empty(level.placedPieces);
+
+        EngineHost.keys(KeyCode.F1);
+        EngineHost.step();
+        Assert.Null(GameObject.Find("Tips"));
+        EngineHost.keys(KeyCode.F1);
+        EngineHost.step();
+        EngineHost.click("Tips close");
+        EngineHost.seconds(1);
+        Assert.True(data.getSaveFile().didVisitEditor);
+    }
+
+    [Fact]
+    public void gridSnapAndFlips() {
+        Assert.Equal(new Vector3(1, 0, -0.5f), new Vector3(1.3f, 2, -0.2f).snapVectorToGrid());
+        Assert.Equal(new Vector3(-2, 1, 1), new Vector3(2, 1, 1).setFlip(true).setFlip(true));
+        Assert.Equal(new Vector3(2, 1, 1), new Vector3(-2, 1, 1).setFlip(false));
+    }
+}
