@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Example {
     public static class Program {
-        const string usage = "commands: frames N | seconds S | click NAME | mouse X Y | mouse down|up|rightdown|rightup | key KEY... | call NAME METHOD [ARG] | texts | quit";
+        const string usage = "commands: frames N | seconds S | click NAME | mouse X Y | mouse down|up|rightdown|rightup | key KEY... | call NAME METHOD [ARG] | load SCENE | texts | quit";
 
         public static void Main(string[] args) {
             Game.setup();
@@ -40,6 +40,7 @@ namespace Example {
                     object result = EngineHost.call(w[1], w[2], w.Length > 3 ? string.Join(" ", w[3..]) : null);
                     if (result != null) Console.WriteLine("= " + result);
                     break;
+                case "load": EngineHost.loadScene(string.Join(" ", w[1..])); break;
                 case "texts": foreach (string t in EngineHost.texts()) Console.WriteLine(t); break;
                 default: Console.WriteLine(usage); break;
             }

@@ -249,6 +249,9 @@ public sealed class LevelController : MonoBehaviour {
     }
 
     private Rating currentRating() {
+        if (overrideRating != null) {
+            return overrideRating.Value;
+        }
         // Example: limit 60, 35 s passed gives a surplus of 25 and three stars; a surplus of
         // exactly 10 gives one star.
         int timeSurplus = timeLimit - timePassed;

@@ -2,6 +2,16 @@ using UnityEngine;
 
 public class TracksManager : MonoBehaviour {
 	public void connectAllTracks(PlayMode mode) {
-		throw new System.NotImplementedException();
+		foreach (TrackConnector connector in FindObjectsOfType<TrackConnector>()) {
+			foreach (TrackConnector match in connector.matchingConnectors2(mode)) {
+				if (match == null) {
+					break;
+				}
+				connector.connectTo(match);
+			}
+		}
+		foreach (TrackSwitch trackSwitch in FindObjectsOfType<TrackSwitch>()) {
+			trackSwitch.initialConnect();
+		}
 	}
 }

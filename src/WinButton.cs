@@ -2,10 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class WinButton : MonoBehaviour {
-	private void OnEnable () {
-		// Adds a listener that does nothing, once for each enable.
+	private void Awake () {
 		GetComponent<Button>().onClick.AddListener(
-		 	() => { }
+		 	() => FindObjectOfType<LevelController>().winLevel(Rating.threeStars)
 		 );
 	}
 }

@@ -13,6 +13,7 @@ namespace UnityEngine {
 
         public string tag = "Untagged";
         public int layer;
+        public bool isStatic;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) {

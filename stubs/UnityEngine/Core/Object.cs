@@ -158,6 +158,7 @@ namespace UnityEngine {
             var go = new GameObject(source.name);
             go.tag = source.tag;
             go.layer = source.layer;
+            go.isStatic = source.isStatic;
             go.activeSelfRaw = source.activeSelf;
             map[source] = go;
             Transform st = source.transform;
