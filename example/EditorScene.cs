@@ -11,8 +11,38 @@ namespace Example {
 
         public static void register() {
             bundles = new[] { bundle("classic"), bundle("winter") };
-            piece("station", PieceType.station, solid("Station", new Vector3(1, 0.5f, 1), typeof(Station)));
+            var straight = new[] { new Vector3(0, 0, -2), Vector3.zero, new Vector3(0, 0, 2) };
+            piece("track", PieceType.track, solid("Straight track", new Vector3(1, 0.2f, 4), go => {
+                rails(go, "Rails", straight);
+                var blocker = box(go.transform, "Blocker", "EditorBlocking", new Vector3(0.8f, 0.2f, 3.8f));
+                go.add<StraightTrack>().trackCollider = blocker;
+            }), symmetrical: true);
+            piece("switch", PieceType.trackSwitch, solid("Switch", new Vector3(2, 0.2f, 4), go => {
+                rails(go, "Branch A", straight);
+                var turn = rails(go, "Branch B", new Vector3(0, 0, -2), new Vector3(0.5f, 0, 0), new Vector3(1, 0, 2));
+                go.add<TrackSwitch>().with("setBranch", turn.GetComponent<TrackPiece>());
+                go.add<EditorSwitchPiece>();
+            }));
+            piece("road", PieceType.road, solid("Road", new Vector3(1, 0.2f, 4), go => rails(go, "Lane", straight)), symmetrical: true);
+            piece("crossing", PieceType.road, solid("Crossing", new Vector3(4, 0.2f, 4), go => {
+                rails(go, "Lane", new Vector3(-2, 0, 0), new Vector3(2, 0, 0));
+                foreach (var end in rails(go, "Rails", straight[0], straight[2]).GetComponentsInChildren<TrackConnector>()) end.gameObject.add<StraightTrackConnector>();
+                go.AddComponent(typeof(EditorSwitchPiece).Assembly.GetType("LevelEditor.EditorRoadCrossingPiece"));
+            }), symmetrical: true);
+            piece("station", PieceType.station, solid("Station", new Vector3(1, 0.5f, 1), go => go.add<Station>()));
             piece("tree", PieceType.decoration, solid("Tree", new Vector3(0.5f, 1, 0.5f)), symmetrical: true);
+            var person = EngineHost.prefab("Person", go => {
+                go.add<MeshRenderer>();
+                go.add<Person>().with("materials", Array.ConvertAll(new[] { "red", "blue", "green", "yellow" }, c => Build.material("Variable " + c)));
+            });
+            var explosion = particles("Explosion");
+            Func<GameObject> train = () => EngineHost.prefab("Train", go => {
+                LevelScene.trainPrefab("Engine and wagon", 2, person, explosion).transform.SetParent(go.transform, false);
+                foreach (Wagon w in go.GetComponentsInChildren<Wagon>()) pick(w);
+            });
+            Func<GameObject> car = () => EngineHost.prefab("Car", go => pick(LevelScene.wagon(go.transform, "Car body", typeof(Car), 0, person, explosion)));
+            piece("train", PieceType.train, train(), substitute: model(train()));
+            piece("car", PieceType.car, car(), substitute: model(car()));
             EngineHost.registerScene("Level editor", build);
         }
 
@@ -27,27 +57,49 @@ namespace Example {
             return b;
         }
 
-        static Piece piece(string name, PieceType type, GameObject prefab, bool symmetrical = false) {
+        static void piece(string name, PieceType type, GameObject prefab, bool symmetrical = false, GameObject substitute = null) {
             var p = ScriptableObject.CreateInstance<Piece>();
+            p.editorSubstitute = substitute;
             p.name = name;
             p.type = type;
             p.prefab = prefab;
             p.symmetrical = symmetrical;
             EngineHost.registerResource("Pieces/" + name, p);
-            return p;
         }
 
-        static int layer(string name) { return LayerMask.NameToLayer(name); }
+        static BoxCollider box(Transform parent, string name, string layer, Vector3 size) {
+            var go = Build.obj(name, parent);
+            go.layer = LayerMask.NameToLayer(layer);
+            var box = go.add<BoxCollider>();
+            box.size = size;
+            box.center = new Vector3(0, size.y / 2, 0);
+            return box;
+        }
 
-        /// A prefab whose box collider (on layer PieceInstance) is what the editor's mouse hits.
-        static GameObject solid(string name, Vector3 size, params Type[] components) {
+        /// A prefab with the box (on layer PieceInstance) the editor's mouse hits.
+        static GameObject solid(string name, Vector3 size, Action<GameObject> build = null) {
             return EngineHost.prefab(name, go => {
-                go.layer = layer("PieceInstance");
-                var box = go.add<BoxCollider>();
-                box.size = size;
-                box.center = new Vector3(0, size.y / 2, 0);
-                foreach (Type t in components) go.AddComponent(t);
+                box(go.transform, "Pick", "PieceInstance", size);
+                build?.Invoke(go);
             });
+        }
+
+        static void pick(Wagon wagon) { box(wagon.transform, "Pick", "PieceInstance", new Vector3(1, 1, LevelScene.wagonLength)).center = new Vector3(0, 0.5f, LevelScene.wagonLength / 2); }
+
+        /// A vehicle's look in the editor: its objects without their scripts and triggers, so
+        /// placed vehicles neither run nor crash.
+        static GameObject model(GameObject vehicle) {
+            foreach (var c in vehicle.GetComponentsInChildren<Component>()) {
+                if (c is MonoBehaviour || c is Collider && c.name != "Pick") UnityEngine.Object.DestroyImmediate(c);
+            }
+            return vehicle;
+        }
+
+        /// A track piece (points, connectors, rails) along the line, under the piece.
+        static GameObject rails(GameObject piece, string name, params Vector3[] line) {
+            var go = LevelScene.piece(name, line);
+            go.transform.SetParent(piece.transform, false);
+            return go;
         }
 
         static GameObject particles(string name) {
@@ -68,7 +120,7 @@ namespace Example {
             var underCursor = camera.gameObject.add<OutlineObjectUnderCursor>().with("outlineEffect", outlineEffect);
 
             var plane = Build.obj("Editor plane", null, typeof(BoxCollider));
-            plane.layer = layer("EditorPlane");
+            plane.layer = LayerMask.NameToLayer("EditorPlane");
             plane.GetComponent<BoxCollider>().size = new Vector3(200, 0.1f, 200);
             plane.GetComponent<BoxCollider>().center = new Vector3(0, -0.05f, 0);
 
@@ -159,14 +211,13 @@ namespace Example {
             return h;
         }
 
-        /// The LevelController the editor plays its level with, with its HUD and audio.
+        /// The LevelController prefab the editor plays its level with, with its HUD and audio.
         static LevelController levelControlPrefab() {
-            return EngineHost.prefab("Level controller", go => {
-                var canvas = Build.obj("Game canvas", go.transform, typeof(GameCanvas), typeof(AudioHandler));
-                canvas.GetComponent<GameCanvas>().audioHandler = canvas.GetComponent<AudioHandler>();
-                go.add<LevelController>().with("ui", canvas.GetComponent<GameCanvas>()).levelEditorMode = true;
-                go.SetActive(false);
-            }).GetComponent<LevelController>();
+            LevelController controller = null;
+            EngineHost.prefab("Level controller", go => controller = LevelScene.levelController(default(LevelId), "", 0, 0));
+            controller.levelEditorMode = true;
+            controller.gameObject.SetActive(false);
+            return controller;
         }
     }
 }

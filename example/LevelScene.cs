@@ -144,7 +144,7 @@ namespace Example {
             });
         }
 
-        static Wagon wagon(Transform parent, string name, System.Type type, int seats, GameObject person, GameObject explosion) {
+        public static Wagon wagon(Transform parent, string name, System.Type type, int seats, GameObject person, GameObject explosion) {
             var go = Build.obj(name, parent);
             var w = (Wagon)go.AddComponent(type);
             var trigger = go.add<BoxCollider>();

@@ -16,6 +16,11 @@ public class EditorTests : GameTest {
     }
 
     static void pick(string piece) { EngineHost.call("LevelEditorUI", "selectPiece", "Pieces/" + piece); }
+    static void place(string piece, params float[] xz) {
+        pick(piece);
+        for (int i = 0; i < xz.Length; i += 2) click(xz[i], xz[i + 1]);
+    }
+    static Piece piece(string name) { return Resources.Load<Piece>("Pieces/" + name); }
     static void at(float x, float z) {
         Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(x, 0, z));
         EngineHost.mouse(s.x, s.y);
@@ -47,6 +52,43 @@ public class EditorTests : GameTest {
         var station = level.placedPieces.Last();
         Assert.Equal(180, station.rotation);
         Assert.True(station.flipped && station.gameObject.transform.localScale.x < 0);
+
+        place("track", 5.2f, 0.2f, 5.2f, 4.7f, 5.7f, 1.2f);
+        Assert.Equal(new Vector3(5, 0, 4), level.placedPieces.Last().position);
+        Assert.Equal(4, level.placedPieces.Count);
+        Assert.Equal(cursor, find<OutlineEffect>("Main Camera").target);
+    }
+
+    [Fact]
+    public void trainsSitOnPlainTrackCarsOnRoadsAndGoWithThem() {
+        place("track", 0.2f, -5.8f, 0.2f, -1.8f, 0.2f, 2.2f, 0.2f, 6.2f);
+        place("switch", 0.2f, 10.2f);
+        place("road", 5.2f, -1.8f, 5.2f, 2.2f);
+        var trains = Object.FindObjectOfType<TrainPlacement>();
+        Assert.False(trains.canPlaceTrain(piece("train"), new Vector3(0, 0, -6), 0));
+        Assert.False(trains.canPlaceTrain(piece("train"), new Vector3(0, 0, 10), 0));
+        place("train", 0.2f, 2.2f);
+        place("car", 0.2f, -1.8f, 5.2f, 2.2f);
+        var train = level.placedPieces.Single(p => p.piece.type == PieceType.train);
+        Assert.Equal(new Vector3(0, 0, -1), train.gameObject.transform.GetChild(0).GetChild(1).position);
+        Assert.Equal(new Vector3(5, 0, 2), level.placedPieces.Single(p => p.piece.type == PieceType.car).gameObject.transform.position);
+
+        EngineHost.click("Delete");
+        click(0.2f, 6.2f);
+        Assert.Contains(train, level.placedPieces);
+        click(0.2f, -1.8f);
+        click(5.2f, 0.7f);
+        Assert.Equal(4, level.placedPieces.Count);
+        Assert.DoesNotContain(level.placedPieces, p => p.piece.type == PieceType.train || p.piece.type == PieceType.car);
+    }
+
+    [Fact]
+    public void trackPlacementRefusesATrackMeetingABlockTrackSnap() {
+        place("track", 0.2f, 0.2f);
+        level.placedPieces[0].gameObject.GetComponentInChildren<TrackConnector>().gameObject.AddComponent<BlockTrackSnap>();
+        var tracks = Object.FindObjectOfType<TrackPlacement>();
+        Assert.False(tracks.canPlaceTrack(piece("track"), new Vector3(0, 0, -4), 0, false));
+        Assert.True(tracks.canPlaceTrack(piece("track"), new Vector3(0, 0, 4), 0, false));
     }
 
     [Fact]

@@ -10,13 +10,15 @@ public class CarPlacement : MonoBehaviour {
 	[SerializeField] private EditorTracksManager tracksManager;
 
 	/// <summary>
-	/// A car stands only on a road point with neighbours on both sides.
+	/// A car stands only on a road point with neighbours on both sides. Reading the tuples first
+	/// shows the play-mode objects the car's point is looked up on.
 	/// </summary>
 	public bool canPlaceCar(Piece piece, Vector3 position, float rotation) {
+		var roads = tracksManager.tuples.Where(t => t.editorInstance.piece.type == PieceType.road).ToList();
 		var carObject = makeCar(piece, position, rotation);
 		var point = carObject.GetComponentInChildren<Car>().nearestTrackPoint(PlayMode.levelEditor);
 		bool result = point != null && point.next != null && point.previous != null
-			&& tracksManager.tuples.Any(t => t.editorInstance.piece.type == PieceType.road && t.correspondingObject.GetComponentsInChildren<TrackPiece>().Contains(point.trackPiece()));
+			&& roads.Any(t => t.correspondingObject.GetComponentsInChildren<TrackPiece>().Contains(point.trackPiece()));
 		DestroyImmediate(carObject);
 		return result;
 	}
