@@ -31,6 +31,7 @@ namespace Example {
             var train = trainPrefab("Train", 3, person, explosion);
             var rival = trainPrefab("Rival", 2, person, explosion);
             rival.GetComponentInChildren<Train>().competitorTrain = true;
+            rival.GetComponentInChildren<Train>().userControl = false;
             var car = EngineHost.prefab("Car", go => wagon(go.transform, "Car body", typeof(Car), 0, person, explosion));
 
             string worlds = File.ReadAllText(Path.Combine(EngineHost.resourcesFolder, "worlds.json"));
