@@ -1,6 +1,7 @@
 // Host code: the level scenes ("world W-L" for each level of the world data), built as the scenes
 // hold them: the level controller with its HUD, the camera under its rig, a closed track of track
-// pieces with one switch, two trains, and a car on a road crossing the switch's other branch.
+// pieces with one switch, two trains, a car on a road crossing the switch's other branch, and two
+// stations: one sends out red passengers (type 0) and takes in blue (1), the other the reverse.
 using System.IO;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -32,6 +33,7 @@ namespace Example {
             var rival = trainPrefab("Rival", 2, person, explosion);
             rival.GetComponentInChildren<Train>().competitorTrain = true;
             rival.GetComponentInChildren<Train>().userControl = false;
+            var station = EngineHost.prefab("Station", go => go.add<Station>().with("personPrefab", person).initialPassengers = 4);
             var car = EngineHost.prefab("Car", go => wagon(go.transform, "Car body", typeof(Car), 0, person, explosion));
 
             string worlds = File.ReadAllText(Path.Combine(EngineHost.resourcesFolder, "worlds.json"));
@@ -61,7 +63,13 @@ namespace Example {
                         }
                         var trains = new[] { placeTrain(train, "Train", new Vector3(0, 0, 4), 0), placeTrain(rival, "Rival", new Vector3(20, 0, 6), 180) };
                         place(car, "Car", new Vector3(10, 0, 25), 0);
-                        Object.FindObjectOfType<LevelController>().with("trains", trains).with("cars", new[] { Object.FindObjectOfType<Car>() });
+                        var red = place(station, "Station 1", new Vector3(-2.5f, 0, 5), 0).GetComponent<Station>();
+                        red.type = 1;
+                        red.generateType0 = true;
+                        var blue = place(station, "Station 2", new Vector3(22.5f, 0, 5), 0).GetComponent<Station>();
+                        blue.generateType1 = true;
+                        Object.FindObjectOfType<LevelController>().with("trains", trains).with("cars", new[] { Object.FindObjectOfType<Car>() })
+                            .with("stations", new[] { red, blue });
                     });
                 }
             }
@@ -202,8 +210,9 @@ namespace Example {
                 canvas.with(text + "Text", label);
             }
             canvas.with("pauseButton", Build.button("Pause", t));
+            Build.button("Win", t).gameObject.AddComponent<WinButton>();
             foreach (string panel in new[] { "intro", "pause", "gameOver", "win", "menu" }) {
-                var go = Build.ui(char.ToUpper(panel[0]) + panel.Substring(1), t);
+                var go = Build.ui(char.ToUpper(panel[0]) + panel.Substring(1) + (panel == "menu" ? "" : " panel"), t);
                 go.SetActive(false);
                 canvas.with(panel == "menu" ? panel : panel + "Panel", go);
             }

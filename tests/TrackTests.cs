@@ -89,7 +89,7 @@ public class TrackTests : GameTest {
         EngineHost.seconds(10);
         Assert.NotNull(site);
         Assert.Null(GameObject.Find("Rival").GetComponentInChildren<Train>());
-        Assert.Equal(2 + 2 + 3, Object.FindObjectsOfType<Person>().Length); // passengers and one throwout a wagon
+        Assert.Equal(2 + 2, GameObject.Find("Rival").GetComponentsInChildren<Person>().Length); // its riders and one throwout a wagon
         Assert.Equal(5, Object.FindObjectsOfType<Rigidbody>().Count(r => r.name == "Skin"));
         Assert.True(Camera.main.transform.parent.position.x < 1); // from 10 to the wreck at 0
     }
