@@ -134,7 +134,7 @@ namespace Example {
             var canvas = Build.canvas().transform;
             var ui = Build.ui("LevelEditorUI", canvas).add<LevelEditorUI>();
             var bar = Build.ui("Build bar", canvas).transform;
-            foreach (Piece p in Pieces.pieces) Build.button(p.name + " button", bar, ui, "selectPiece", p);
+            foreach (Piece p in Pieces.pieces) Build.button(p.name + "Button", bar, ui, "selectPiece", p);
             Build.button("Flip", bar, ui, "flipPiece");
             Build.button("Delete", bar, ui, "deleteButtonPressed");
             Build.button("New", bar, ui, "newButtonPressed");
@@ -145,7 +145,7 @@ namespace Example {
                 return f;
             }
             var themeButtons = Array.ConvertAll(bundles, b => {
-                var button = Build.button(b.id + " theme", bar, ui, "selectTheme", b);
+                var button = Build.button(b.id + "Theme", bar, ui, "selectTheme", b);
                 var overlay = Build.image("Locked", button.transform);
                 overlay.gameObject.SetActive(false);
                 return button.gameObject.add<ThemeButtonUI>().with("_theme", b).with("_button", button).with("img", button.GetComponent<Image>())
@@ -159,8 +159,8 @@ namespace Example {
             var stationEdit = panel.add<StationEditUI>().with("darken", darken);
             panel.add<Pop>();
             for (int i = 1; i <= 4; i++) {
-                stationEdit.with("stationButton" + i, Build.button("Station colour " + i, panel.transform));
-                stationEdit.with("passengerButton" + i, Build.button("Passenger colour " + i, panel.transform));
+                stationEdit.with("stationButton" + i, Build.button("StationColour" + i, panel.transform));
+                stationEdit.with("passengerButton" + i, Build.button("PassengerColour" + i, panel.transform));
             }
             panel.SetActive(false);
 
@@ -192,7 +192,7 @@ namespace Example {
 
             var tips = Build.ui("Tips", canvas).add<EditorTipsOverlay>();
             tips.gameObject.add<Fade>().DisableOnFadeOut = true;
-            Build.button("Tips close", tips.transform, tips, "clicked");
+            Build.button("TipsClose", tips.transform, tips, "clicked");
             var keys = Build.obj("Hotkeys");
             hotkey(keys, KeyCode.Escape, ui, "deselectPiece");
             hotkey(keys, KeyCode.F, ui, "flipPiece");

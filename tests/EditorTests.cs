@@ -115,14 +115,14 @@ public class EditorTests : GameTest {
         EngineHost.step();
         click(1.2f, 1.2f);
         var panel = EngineHost.find("Station panel");
-        EngineHost.click("Station colour 3");
-        EngineHost.click("Passenger colour 2");
+        EngineHost.click("StationColour3");
+        EngineHost.click("PassengerColour2");
         var station = level.placedPieces.Single();
         Assert.Equal(2, station.gameObject.GetComponent<Station>().type);
         Assert.True(station.stationProperties.generateType1);
-        Assert.Equal(1, find<Image>("Station colour 3").color.a);
-        Assert.Equal(0.6f, find<Image>("Station colour 1").color.a);
-        Assert.Equal(1, find<Image>("Passenger colour 2").color.a);
+        Assert.Equal(1, find<Image>("StationColour3").color.a);
+        Assert.Equal(0.6f, find<Image>("StationColour1").color.a);
+        Assert.Equal(1, find<Image>("PassengerColour2").color.a);
         click(6, 6);
         EngineHost.seconds(1);
         Assert.False(panel.activeSelf);
@@ -141,7 +141,7 @@ public class EditorTests : GameTest {
         click(1.2f, 1.2f);
         Assert.Equal("demolish", audio.clip.name);
 
-        EngineHost.click("winter theme");
+        EngineHost.click("winterTheme");
         Assert.True(EngineHost.find("Locked").activeSelf);
         Assert.Equal("classic", level.theme.id);
         pick("tree");
@@ -158,7 +158,7 @@ public class EditorTests : GameTest {
         Assert.Null(GameObject.Find("Tips"));
         EngineHost.keys(KeyCode.F1);
         EngineHost.step();
-        EngineHost.click("Tips close");
+        EngineHost.click("TipsClose");
         EngineHost.seconds(1);
         Assert.True(data.getSaveFile().didVisitEditor);
     }
