@@ -216,7 +216,6 @@ namespace Example {
             LevelController controller = null;
             EngineHost.prefab("Level controller", go => controller = LevelScene.levelController(default(LevelId), "", 0, 0));
             controller.levelEditorMode = true;
-            controller.gameObject.SetActive(false);
             return controller;
         }
     }

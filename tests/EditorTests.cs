@@ -10,7 +10,7 @@ public class EditorTests : GameTest {
 
     public EditorTests() {
         EngineHost.loadScene("Level editor");
-        data.unlockPieceBundle(Resources.Load<PieceBundle>("Bundles/classic"));
+        data.unlockPieceBundle(Resources.Load<PieceBundle>("Bundles/winter"));
         EngineHost.frames(2);
         editor = Object.FindObjectOfType<EditorController>();
     }
@@ -141,14 +141,19 @@ public class EditorTests : GameTest {
         click(1.2f, 1.2f);
         Assert.Equal("demolish", audio.clip.name);
 
+        EngineHost.click("classicTheme");
         EngineHost.click("winterTheme");
         Assert.True(EngineHost.find("Locked").activeSelf);
-        Assert.Equal("classic", level.theme.id);
+        Assert.Equal("winter", level.theme.id);
+        Assert.Equal("winter selected", find<Image>("winterTheme").sprite.name);
+        Assert.Equal("classic deselected", find<Image>("classicTheme").sprite.name);
         pick("tree");
         click(1.2f, 1.2f);
         EngineHost.keys(KeyCode.N);
         EngineHost.step();
         Assert.Single(level.placedPieces);
+        find<InputField>("Time limit").onEndEdit.Invoke("90");
+        Assert.Equal(90, level.properties.timeLimit);
         EngineHost.keys(KeyCode.LeftControl, KeyCode.N);
         EngineHost.step();
         Assert.Empty(level.placedPieces);
@@ -156,6 +161,7 @@ public class EditorTests : GameTest {
         EngineHost.keys(KeyCode.F1);
         EngineHost.step();
         Assert.Null(GameObject.Find("Tips"));
+        Assert.Equal("120", find<InputField>("Time limit").text);
         EngineHost.keys(KeyCode.F1);
         EngineHost.step();
         EngineHost.click("TipsClose");
