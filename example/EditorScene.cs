@@ -84,7 +84,7 @@ namespace Example {
             });
         }
 
-        static void pick(Wagon wagon) { box(wagon.transform, "Pick", "PieceInstance", new Vector3(1, 1, LevelScene.wagonLength)).center = new Vector3(0, 0.5f, LevelScene.wagonLength / 2); }
+        static void pick(Wagon wagon) { box(wagon.transform, "Pick", "PieceInstance", new Vector3(1, 1, wagon.length)).center = new Vector3(0, 0.5f, wagon.length / 2); }
 
         /// A vehicle's look in the editor: its objects without their scripts and triggers, so
         /// placed vehicles neither run nor crash.
