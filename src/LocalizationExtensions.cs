@@ -1,5 +1,5 @@
 public static class LocalizationExtensions {
 	public static string localized(this string key, string fallback = null) {
-		throw new System.NotImplementedException();
+		return fallback ?? key;
 	}
 }
