@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -10,7 +11,8 @@ namespace World {
 /// Client for the online level server. Requests are sent from coroutines: callers
 /// `yield return Server.server().sendRequest(request)` and then read `failed`, `error` and the
 /// request's result fields. The base address comes from the LEVEL_SERVER_URL environment
-/// variable (default http://127.0.0.1:5080); relative uris given by the server resolve against it.
+/// variable (default http://127.0.0.1:5080), read at each request; relative uris given by the server
+/// resolve against it.
 /// </summary>
 public class Server {
     public enum RequestType { GetLevels, ThumbnailDownload, LevelDownload, LevelDownloadFile, LevelSubmit }
@@ -186,7 +188,6 @@ public class Server {
 
     private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
     private static Server _server;
-    private readonly Uri baseUri;
 
     public static Server server() {
         if (_server == null) {
@@ -195,30 +196,26 @@ public class Server {
         return _server;
     }
 
-    private Server() {
-        string url = Environment.GetEnvironmentVariable("LEVEL_SERVER_URL");
-        baseUri = new Uri(string.IsNullOrEmpty(url) ? "http://127.0.0.1:5080" : url, UriKind.Absolute);
-    }
-
     /// <summary>
     /// Runs the request; when this coroutine ends, failed and error are set, or the result fields
     /// are filled. A non-2xx status gives an error with its code; no response at all, or a body
-    /// that does not parse, gives failed with a null error.
+    /// that does not parse, gives failed with a null error. The answer is taken on the next frame:
+    /// the host's frames take no real time, so that frame waits for it.
     /// </summary>
     public IEnumerator sendRequest<T>(Request<T> request) {
         request.failed = false;
         request.error = null;
         Task<HttpResult> task;
         try {
-            task = fetch(new Uri(baseUri, request.uri));
+            string url = Environment.GetEnvironmentVariable("LEVEL_SERVER_URL");
+            task = fetch(new Uri(new Uri(string.IsNullOrEmpty(url) ? "http://127.0.0.1:5080" : url), request.uri));
         } catch (Exception) {
             // bad uri
             request.failed = true;
             yield break;
         }
-        while (!task.IsCompleted) {
-            yield return null;
-        }
+        yield return null;
+        SpinWait.SpinUntil(() => task.IsCompleted);
         if (task.IsFaulted || task.IsCanceled) {
             request.failed = true;
             yield break;

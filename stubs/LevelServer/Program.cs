@@ -3,6 +3,8 @@
 //   dotnet run --project stubs/LevelServer -- <level folder> <port> [page size]
 // Level id = file name without extension. Optional sidecar <id>.json
 // {"username": "...", "created_at": "ISO 8601", "downloads": N}; optional thumbnail <id>.png.
+// A file named "status" in the folder, holding an HTTP status (500, 403, ...), makes every route
+// answer that status while it is there, to try the game's error handling.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -16,6 +18,12 @@ object gate = new();
 
 var app = WebApplication.Create();
 app.Urls.Add($"http://127.0.0.1:{port}");
+app.Use(async (HttpContext ctx, Func<Task> next) => {
+    string status = Path.Combine(dir, "status");
+    if (!File.Exists(status)) { await next(); return; }
+    ctx.Response.StatusCode = int.Parse(File.ReadAllText(status));
+    await ctx.Response.WriteAsync("status set by the level folder's status file");
+});
 
 app.MapGet("/api/levels", (HttpRequest req) => {
     var q = req.Query;
@@ -26,6 +34,7 @@ app.MapGet("/api/levels", (HttpRequest req) => {
     List<JsonObject> levels;
     lock (gate) levels = Directory.GetFiles(dir, "*.conduct").Select(f => Level(Path.GetFileNameWithoutExtension(f))).ToList();
     levels = levels.Where(l => ((string)l["name"]).Contains(search, StringComparison.OrdinalIgnoreCase)).ToList();
+    if (page > 1 && levels.Count <= (page - 1) * pageSize) return Results.NotFound(new { error = "no such page" });
     Comparison<JsonObject> cmp = sort switch {
         "name" => (a, b) => string.Compare((string)a["name"], (string)b["name"], StringComparison.OrdinalIgnoreCase),
         "newest" => (a, b) => Date(a).CompareTo(Date(b)),
