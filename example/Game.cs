@@ -16,6 +16,7 @@ namespace Example {
                 EngineHost.registerResource((string)world["hatsName"], hatTheme((string)world["hatsName"]));
             }
             StartScenes.register();
+            LevelSelectScene.register();
         }
 
         /// The game starts at the wait screen.

@@ -16,9 +16,6 @@ namespace Example {
                 Build.mainCamera();
                 Build.obj("Intro", null, typeof(ChangeScene), typeof(IntroTimeline));
             });
-            EngineHost.registerScene("Level select", () => {
-                Build.mainCamera();
-            });
         }
     }
 

@@ -1,5 +1,6 @@
 public static class LocalizationExtensions {
+	/// The current language's text for the key, else the fallback, else the key.
 	public static string localized(this string key, string fallback = null) {
-		throw new System.NotImplementedException();
+		return LocalizationManager.get().getCurrentLocalization().text(key) ?? fallback ?? key;
 	}
 }
