@@ -1,20 +1,43 @@
 // Host code: the "Level select" scene, built as the scene holds it.
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example {
     public static class LevelSelectScene {
         public static void register() {
             EngineHost.registerScene("Level select", () => {
-                Build.mainCamera().gameObject.add<CameraHandler>();
+                Camera camera = Build.mainCamera(Build.obj("CameraRig").transform);
+                camera.transform.localPosition = new Vector3(0, 10, -10);
+                camera.transform.localEulerAngles = new Vector3(45, 0, 0);
+                camera.gameObject.add<InputHandler>();
+                camera.gameObject.add<CameraHandler>();
                 Build.obj("Music", null, typeof(AudioSource)).tag = "Music";
                 Build.obj("Ambience", null, typeof(AudioSource));
+                Build.obj("EventSystem", null, typeof(EventSystem));
                 Transform canvas = Build.canvas().transform;
-                settings(canvas);
+                var controller = Build.obj("LevelSelectController").add<LevelSelectController>();
+                var changeScene = Build.obj("ChangeScene").add<ChangeScene>();
+                var complete = Build.ui("WorldCompleteScreen", canvas).add<WorldCompleteScreen>();
+                complete.with("title", Build.text("Title", complete.transform)).with("subtitle", Build.text("Subtitle", complete.transform));
+                complete.gameObject.SetActive(false);
+                var build = Build.button("BuildButton", canvas, controller, "build").gameObject.add<LevelSelectBuildButton>();
+                build.with("icon", Build.image("BuildIcon", build.transform)).with("label", Build.text("BuildLabel", build.transform))
+                    .with("button", build.GetComponent<Button>()).with("lockedIcon", Build.sprite("locked")).with("unlockedIcon", Build.sprite("build"));
+                var buttons = Build.ui("LevelSelectButtons", canvas).add<LevelSelectButtons>()
+                    .with("settingsButton", settings(canvas, changeScene).gameObject.add<Pop>()).with("buildButton", build.gameObject.add<Pop>())
+                    .with("worldCompleteScreen", complete).with("freeGiftScreen", Build.ui("FreeGiftScreen", canvas));
+                foreach (string pop in new[] { "backButton", "depotButton", "worldButton", "logo", "coins" }) buttons.with(pop, Build.ui(pop, canvas).add<Pop>());
+                controller.with("levelButtonPrefab", levelButton()).with("levelButtonParent", Build.ui("Levels", canvas).transform)
+                    .with("buttons", buttons).with("buildButton", build).with("changeScene", changeScene);
+                piecesUnlocked(canvas);
+                chest(new Vector3(0, 0, 10));
+                trophies();
+                creatures();
             });
         }
 
-        static SettingsPopup settings(Transform canvas) {
+        static Button settings(Transform canvas, ChangeScene changeScene) {
             var popup = Build.ui("SettingsPopup", canvas).add<SettingsPopup>();
             var reset = Build.ui("ResetDataPopup", canvas).add<PopupMessage>();
             var accept = Build.button("Accept", reset.transform, reset, "accept");
@@ -25,12 +48,101 @@ namespace Example {
                 .with("languages", new[] { SystemLanguage.English, SystemLanguage.German, SystemLanguage.French })
                 .with("flags", new[] { Build.sprite("flag English"), Build.sprite("flag German"), Build.sprite("flag French") });
             popup.with("soundValue", Build.text("SoundValue", popup.transform)).with("languageFlag", Build.image("LanguageFlag", popup.transform))
-                .with("resetDataPopup", reset).with("changeScene", Build.obj("ChangeScene").add<ChangeScene>()).with("languageScreen", languages);
+                .with("resetDataPopup", reset).with("changeScene", changeScene).with("languageScreen", languages);
             Build.button("SoundButton", popup.transform, popup, "updateSoundSetting");
             Build.button("ResetButton", popup.transform, popup, "showResetData");
             Build.button("QuitButton", popup.transform, popup, "quitGame");
-            Build.button("SettingsButton", canvas, popup, "toggle");
-            return popup;
+            return Build.button("SettingsButton", canvas, popup, "toggle");
+        }
+
+        /// The level button prefab the controller makes one of per level.
+        static LevelButton levelButton() {
+            LevelButton button = null;
+            EngineHost.prefab("LevelButton", go => {
+                Transform t = go.AddComponent<RectTransform>();
+                var hatImage = Build.image("Hat", t);
+                var hat = hatImage.gameObject.add<LevelButtonHat>().with("audioSource", hatImage.gameObject.add<AudioSource>())
+                    .with("image", hatImage).with("pop", hatImage.gameObject.add<Pop>()).with("button", hatImage.gameObject.add<Button>());
+                var enter = Build.button("EnterButton", t).gameObject.add<LevelEnterButton>();
+                enter.button = enter.GetComponent<Button>();
+                var stats = Build.ui("Stats", t);
+                var finger = Build.ui("Finger", t);
+                finger.add<Fade>();
+                finger.SetActive(false);
+                button = go.add<LevelButton>().with("hatButton", hat).with("enterButton", enter).with("levelName", Build.text("LevelName", t))
+                    .with("hatImage", hatImage).with("passengerLabel", Build.text("Passengers", stats.transform)).with("timeLabel", Build.text("Time", stats.transform))
+                    .with("statsPanel", stats).with("backImage", Build.image("Back", t)).with("hardModeButton", Build.ui("HardMode", t))
+                    .with("hatTheme", Resources.Load<HatTheme>("Hats/tutorial")).with("hatUnavailable", Build.sprite("hat unavailable"))
+                    .with("hatAvailable", Build.sprite("hat available")).with("audioSource", go.add<AudioSource>()).with("openSound", Build.clip("open"))
+                    .with("closeSound", Build.clip("close")).with("animateInSound", Build.clip("animate in")).with("finger", finger.GetComponent<Fade>())
+                    .with("arrows", Build.ui("Arrows", t).add<IndicatorArrows>());
+                button.onOpen = new LevelButtonEvent();
+                button.onEnter = new LevelButtonEvent();
+                button.onHatUpgrade = new LevelButtonEvent();
+                EngineHost.wire(enter.button.onClick, button, "selectLevel");
+            });
+            return button;
+        }
+
+        static void piecesUnlocked(Transform canvas) {
+            var screen = Build.ui("PiecesUnlockedScreen", canvas).add<LevelSelectPiecesUnlockedScreen>();
+            screen.with("titleLabel", Build.text("PiecesTitle", screen.transform)).with("subtitleLabel", Build.text("PiecesSubtitle", screen.transform));
+            for (int i = 1; i <= 3; i++) {
+                var container = Build.ui("Container" + i, screen.transform).add<Pop>();
+                screen.with("container" + i, container).with("image" + i, Build.ui("Image" + i, container.transform).add<RawImage>());
+            }
+        }
+
+        /// A chest on the winter world's island, in front of the camera.
+        static void chest(Vector3 position) {
+            var island = Build.obj("WinterIsland").add<CampaignWorld>();
+            island.world = WorldId.winterWorld;
+            island.transform.position = position;
+            var chest = Build.obj("Chest", island.transform, typeof(BoxCollider), typeof(AudioSource)).add<LevelSelectChest>();
+            var closed = Build.obj("ClosedChest", chest.transform, typeof(MeshRenderer));
+            closed.GetComponent<MeshRenderer>().sharedMaterial = Build.material("chest");
+            var shake = closed.add<LevelSelectChestShake>();
+            shake.enabled = false;
+            chest.with("pulseEffect", Build.obj("Pulse", chest.transform).add<Pulse>()).with("greyify", closed.add<GreyifyAnimation>())
+                .with("boxCollider", chest.GetComponent<BoxCollider>()).with("openGlow", Build.obj("OpenGlow", chest.transform))
+                .with("openChest", Build.obj("OpenChest", chest.transform)).with("closedChest", closed).with("chestShake", shake)
+                .with("particles", Build.obj("Particles", chest.transform).add<ParticleSystem>()).with("audioSource", chest.GetComponent<AudioSource>());
+            chest.GetComponent<AudioSource>().clip = Build.clip("chest open", 3);
+            chest.GetComponent<AudioSource>().playOnAwake = false;
+        }
+
+        static void trophies() {
+            var trophies = Build.obj("LevelSelectTrophies").add<LevelSelectTrophies>();
+            var world = Build.obj("WorldTrophy", null, typeof(MeshRenderer)).add<WorldTrophy>().with("world", WorldId.tutorialWorld);
+            foreach (string m in new[] { "gold", "silver", "bronze", "empty" }) {
+                Material material = Build.material(m);
+                trophies.with(m == "empty" ? "notCompletedMaterial" : m + "Material", material);
+                world.with(m, material);
+            }
+            foreach (string name in new[] { "rainbowRailTrophy", "skyscraberTrophy", "treeTrophy", "siloTrophy", "harvestTrophy" }) {
+                var trophy = Build.obj(name, trophies.transform, typeof(MeshRenderer)).add<FastSpin>();
+                Build.obj(name + " shine", trophy.transform).SetActive(false);
+                trophies.with(name, trophy);
+            }
+        }
+
+        static void creatures() {
+            var dragon = Build.obj("Dragon", null, typeof(Animator), typeof(ParticleSystem)).add<Dragon>();
+            var animator = dragon.GetComponent<Animator>();
+            EngineHost.animatorState(animator, "FIRE!", "Dragon Armature|FireBreath", 3);
+            EngineHost.animatorState(animator, "ROAR!", "Dragon Armature|Roar", 3);
+            dragon.with("animator", animator).with("fireBreath", dragon.GetComponent<ParticleSystem>());
+            var breath = dragon.GetComponent<ParticleSystem>().main;
+            breath.playOnAwake = false;
+            foreach (string sound in new[] { "roarSound", "fireSound" }) {
+                var source = Build.obj(sound, dragon.transform).add<AudioSource>();
+                source.clip = Build.clip(sound, 2);
+                source.playOnAwake = false;
+                dragon.with(sound, source);
+            }
+            var catapult = Build.obj("Catapult", null, typeof(Animator)).add<Catapult>();
+            EngineHost.animatorState(catapult.GetComponent<Animator>(), "Shoot", "Shoot", 2);
+            catapult.with("animator", catapult.GetComponent<Animator>());
         }
     }
 }

@@ -22,10 +22,7 @@ public class LevelEnterButton : MonoBehaviour {
         (pop ?? GetComponent<Pop>()).perform(@out: true);
     }
 
-    /// <summary>
-    /// The button stays enabled whatever availability is passed.
-    /// </summary>
     public void setAvailable(bool available) {
-        button.enabled = true;
+        button.enabled = available;
     }
 }
