@@ -17,6 +17,7 @@ namespace Example {
             }
             StartScenes.register();
             WorldScene.register();
+            LevelSelectScene.register();
         }
 
         /// The game starts at the wait screen.
