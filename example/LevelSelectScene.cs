@@ -27,7 +27,8 @@ namespace Example {
                 var buttons = Build.ui("LevelSelectButtons", canvas).add<LevelSelectButtons>()
                     .with("settingsButton", settings(canvas, changeScene).gameObject.add<Pop>()).with("buildButton", build.gameObject.add<Pop>())
                     .with("worldCompleteScreen", complete).with("freeGiftScreen", Build.ui("FreeGiftScreen", canvas));
-                foreach (string pop in new[] { "backButton", "depotButton", "worldButton", "logo", "coins" }) buttons.with(pop, Build.ui(pop, canvas).add<Pop>());
+                foreach (string pop in new[] { "backButton", "depotButton", "logo", "coins" }) buttons.with(pop, Build.ui(pop, canvas).add<Pop>());
+                buttons.with("worldButton", Build.button("WorldButton", canvas, changeScene, "goToWorld").gameObject.add<Pop>());
                 controller.with("levelButtonPrefab", levelButton()).with("levelButtonParent", Build.ui("Levels", canvas).transform)
                     .with("buttons", buttons).with("buildButton", build).with("changeScene", changeScene);
                 piecesUnlocked(canvas);
