@@ -1,122 +1,21 @@
 // Stand-in for UnityEngine's scripting attributes (headless engine stand-in).
 using System;
 
-namespace UnityEngine {
-    public sealed class SerializeField : Attribute {
-    }
-
-    public sealed class HideInInspector : Attribute {
-    }
-
-    // Base class for inspector drawing attributes; game code derives its own from it.
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public abstract class PropertyAttribute : Attribute {
-        public int order { get; set; }
-
-        protected PropertyAttribute() {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-    public class HeaderAttribute : PropertyAttribute {
-        public readonly string header;
-
-        public HeaderAttribute(string header) { this.header = header; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class | AttributeTargets.Struct, Inherited = true, AllowMultiple = true)]
-    public class SpaceAttribute : PropertyAttribute {
-        public readonly float height;
-
-        public SpaceAttribute() { height = 8f; }
-        public SpaceAttribute(float height) { this.height = height; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class RangeAttribute : PropertyAttribute {
-        public readonly float min;
-        public readonly float max;
-
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public class TooltipAttribute : PropertyAttribute {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class TextAreaAttribute : PropertyAttribute {
-        public readonly int minLines;
-        public readonly int maxLines;
-
-        public TextAreaAttribute() { minLines = 3; maxLines = 3; }
-        public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class MultilineAttribute : PropertyAttribute {
-        public readonly int lines;
-
-        public MultilineAttribute() { lines = 3; }
-        public MultilineAttribute(int lines) { this.lines = lines; }
-    }
-
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute {
-        public readonly string menuItem;
-        public readonly bool validate;
-        public readonly int priority;
-
-        public ContextMenu(string itemName) : this(itemName, false) { }
-        public ContextMenu(string itemName, bool isValidateFunction) : this(itemName, isValidateFunction, 1000000) { }
-
-        public ContextMenu(string itemName, bool isValidateFunction, int priority) {
-            menuItem = itemName;
-            validate = isValidateFunction;
-            this.priority = priority;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute {
-        public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
-
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute {
-    }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public sealed class DisallowMultipleComponent : Attribute {
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
-    public sealed class CreateAssetMenuAttribute : Attribute {
-        public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class AddComponentMenu : Attribute {
-        public readonly string componentMenu;
-        public readonly int componentOrder;
-
-        public AddComponentMenu(string menuName) { componentMenu = menuName; }
-        public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
-    }
+namespace UnityEngine;
+public sealed class SerializeField : Attribute { }
+public sealed class HideInInspector : Attribute { }
+public sealed class ExecuteInEditMode : Attribute { }
+// Base class for inspector drawing attributes; game code derives its own from it.
+public abstract class PropertyAttribute : Attribute { public int order { get; set; } }
+[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Class | AttributeTargets.Struct, AllowMultiple = true)]
+public class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() : this(8f) { } public SpaceAttribute(float height) { this.height = height; } }
+public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+public sealed class ContextMenu : Attribute { public readonly string menuItem; public ContextMenu(string itemName) { menuItem = itemName; } }
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+public sealed class RequireComponent : Attribute {
+    public Type m_Type0, m_Type1, m_Type2;
+    public RequireComponent(Type requiredComponent, Type requiredComponent2 = null, Type requiredComponent3 = null) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 }

@@ -1,248 +1,62 @@
 // Stand-in for UnityEngine.Matrix4x4 (headless engine stand-in).
 using System;
-using System.Globalization;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
 
-namespace UnityEngine {
-    [Serializable]
-    public struct Matrix4x4 : IEquatable<Matrix4x4> {
-        // mRC = row R, column C; storage order is column-major like Unity.
-        public float m00, m10, m20, m30;
-        public float m01, m11, m21, m31;
-        public float m02, m12, m22, m32;
-        public float m03, m13, m23, m33;
-
-        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3) {
-            m00 = column0.x; m01 = column1.x; m02 = column2.x; m03 = column3.x;
-            m10 = column0.y; m11 = column1.y; m12 = column2.y; m13 = column3.y;
-            m20 = column0.z; m21 = column1.z; m22 = column2.z; m23 = column3.z;
-            m30 = column0.w; m31 = column1.w; m32 = column2.w; m33 = column3.w;
-        }
-
-        public float this[int row, int column] {
-            get { return this[row + column * 4]; }
-            set { this[row + column * 4] = value; }
-        }
-
-        // Column-major index: row + column * 4.
-        public float this[int index] {
-            get {
-                switch (index) {
-                    case 0: return m00;
-                    case 1: return m10;
-                    case 2: return m20;
-                    case 3: return m30;
-                    case 4: return m01;
-                    case 5: return m11;
-                    case 6: return m21;
-                    case 7: return m31;
-                    case 8: return m02;
-                    case 9: return m12;
-                    case 10: return m22;
-                    case 11: return m32;
-                    case 12: return m03;
-                    case 13: return m13;
-                    case 14: return m23;
-                    case 15: return m33;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-            set {
-                switch (index) {
-                    case 0: m00 = value; break;
-                    case 1: m10 = value; break;
-                    case 2: m20 = value; break;
-                    case 3: m30 = value; break;
-                    case 4: m01 = value; break;
-                    case 5: m11 = value; break;
-                    case 6: m21 = value; break;
-                    case 7: m31 = value; break;
-                    case 8: m02 = value; break;
-                    case 9: m12 = value; break;
-                    case 10: m22 = value; break;
-                    case 11: m32 = value; break;
-                    case 12: m03 = value; break;
-                    case 13: m13 = value; break;
-                    case 14: m23 = value; break;
-                    case 15: m33 = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-        }
-
-        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
-        public static Matrix4x4 identity {
-            get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; }
-        }
-
-        public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
-        public Vector4 GetRow(int index) { return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]); }
-
-        public void SetColumn(int index, Vector4 column) {
-            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row) {
-            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-        }
-
-        public static Matrix4x4 Translate(Vector3 vector) {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z;
-            return m;
-        }
-
-        public static Matrix4x4 Scale(Vector3 vector) {
-            return new Matrix4x4 { m00 = vector.x, m11 = vector.y, m22 = vector.z, m33 = 1f };
-        }
-
-        public static Matrix4x4 Rotate(Quaternion q) {
-            float x = q.x * 2f, y = q.y * 2f, z = q.z * 2f;
-            float xx = q.x * x, yy = q.y * y, zz = q.z * z;
-            float xy = q.x * y, xz = q.x * z, yz = q.y * z;
-            float wx = q.w * x, wy = q.w * y, wz = q.w * z;
-            Matrix4x4 m;
-            m.m00 = 1f - (yy + zz); m.m10 = xy + wz; m.m20 = xz - wy; m.m30 = 0f;
-            m.m01 = xy - wz; m.m11 = 1f - (xx + zz); m.m21 = yz + wx; m.m31 = 0f;
-            m.m02 = xz + wy; m.m12 = yz - wx; m.m22 = 1f - (xx + yy); m.m32 = 0f;
-            m.m03 = 0f; m.m13 = 0f; m.m23 = 0f; m.m33 = 1f;
-            return m;
-        }
-
-        // Translation * Rotation * Scale.
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
-            Matrix4x4 m = Rotate(q);
-            m.m00 *= s.x; m.m10 *= s.x; m.m20 *= s.x;
-            m.m01 *= s.y; m.m11 *= s.y; m.m21 *= s.y;
-            m.m02 *= s.z; m.m12 *= s.z; m.m22 *= s.z;
-            m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
-            return m;
-        }
-
-        // OpenGL-style projection, like Unity's Matrix4x4.Perspective. fov is vertical, in degrees.
-        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar) {
-            float cotangent = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-            float deltaZ = zNear - zFar;
-            Matrix4x4 m = zero;
-            m.m00 = cotangent / aspect;
-            m.m11 = cotangent;
-            m.m22 = (zFar + zNear) / deltaZ;
-            m.m23 = 2f * zNear * zFar / deltaZ;
-            m.m32 = -1f;
-            return m;
-        }
-
-        public Matrix4x4 transpose {
-            get {
-                Matrix4x4 r;
-                r.m00 = m00; r.m01 = m10; r.m02 = m20; r.m03 = m30;
-                r.m10 = m01; r.m11 = m11; r.m12 = m21; r.m13 = m31;
-                r.m20 = m02; r.m21 = m12; r.m22 = m22; r.m23 = m32;
-                r.m30 = m03; r.m31 = m13; r.m32 = m23; r.m33 = m33;
-                return r;
-            }
-        }
-
-        public static Matrix4x4 Transpose(Matrix4x4 m) { return m.transpose; }
-        public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
-
-        // General inverse (cofactors, in double); a singular matrix gives Matrix4x4.zero like Unity.
-        public Matrix4x4 inverse {
-            get {
-                double[] a = new double[16];
-                for (int i = 0; i < 16; i++) a[i] = this[i / 4, i % 4];
-                double[] inv = new double[16];
-                inv[0] = a[5] * a[10] * a[15] - a[5] * a[11] * a[14] - a[9] * a[6] * a[15] + a[9] * a[7] * a[14] + a[13] * a[6] * a[11] - a[13] * a[7] * a[10];
-                inv[4] = -a[4] * a[10] * a[15] + a[4] * a[11] * a[14] + a[8] * a[6] * a[15] - a[8] * a[7] * a[14] - a[12] * a[6] * a[11] + a[12] * a[7] * a[10];
-                inv[8] = a[4] * a[9] * a[15] - a[4] * a[11] * a[13] - a[8] * a[5] * a[15] + a[8] * a[7] * a[13] + a[12] * a[5] * a[11] - a[12] * a[7] * a[9];
-                inv[12] = -a[4] * a[9] * a[14] + a[4] * a[10] * a[13] + a[8] * a[5] * a[14] - a[8] * a[6] * a[13] - a[12] * a[5] * a[10] + a[12] * a[6] * a[9];
-                inv[1] = -a[1] * a[10] * a[15] + a[1] * a[11] * a[14] + a[9] * a[2] * a[15] - a[9] * a[3] * a[14] - a[13] * a[2] * a[11] + a[13] * a[3] * a[10];
-                inv[5] = a[0] * a[10] * a[15] - a[0] * a[11] * a[14] - a[8] * a[2] * a[15] + a[8] * a[3] * a[14] + a[12] * a[2] * a[11] - a[12] * a[3] * a[10];
-                inv[9] = -a[0] * a[9] * a[15] + a[0] * a[11] * a[13] + a[8] * a[1] * a[15] - a[8] * a[3] * a[13] - a[12] * a[1] * a[11] + a[12] * a[3] * a[9];
-                inv[13] = a[0] * a[9] * a[14] - a[0] * a[10] * a[13] - a[8] * a[1] * a[14] + a[8] * a[2] * a[13] + a[12] * a[1] * a[10] - a[12] * a[2] * a[9];
-                inv[2] = a[1] * a[6] * a[15] - a[1] * a[7] * a[14] - a[5] * a[2] * a[15] + a[5] * a[3] * a[14] + a[13] * a[2] * a[7] - a[13] * a[3] * a[6];
-                inv[6] = -a[0] * a[6] * a[15] + a[0] * a[7] * a[14] + a[4] * a[2] * a[15] - a[4] * a[3] * a[14] - a[12] * a[2] * a[7] + a[12] * a[3] * a[6];
-                inv[10] = a[0] * a[5] * a[15] - a[0] * a[7] * a[13] - a[4] * a[1] * a[15] + a[4] * a[3] * a[13] + a[12] * a[1] * a[7] - a[12] * a[3] * a[5];
-                inv[14] = -a[0] * a[5] * a[14] + a[0] * a[6] * a[13] + a[4] * a[1] * a[14] - a[4] * a[2] * a[13] - a[12] * a[1] * a[6] + a[12] * a[2] * a[5];
-                inv[3] = -a[1] * a[6] * a[11] + a[1] * a[7] * a[10] + a[5] * a[2] * a[11] - a[5] * a[3] * a[10] - a[9] * a[2] * a[7] + a[9] * a[3] * a[6];
-                inv[7] = a[0] * a[6] * a[11] - a[0] * a[7] * a[10] - a[4] * a[2] * a[11] + a[4] * a[3] * a[10] + a[8] * a[2] * a[7] - a[8] * a[3] * a[6];
-                inv[11] = -a[0] * a[5] * a[11] + a[0] * a[7] * a[9] + a[4] * a[1] * a[11] - a[4] * a[3] * a[9] - a[8] * a[1] * a[7] + a[8] * a[3] * a[5];
-                inv[15] = a[0] * a[5] * a[10] - a[0] * a[6] * a[9] - a[4] * a[1] * a[10] + a[4] * a[2] * a[9] + a[8] * a[1] * a[6] - a[8] * a[2] * a[5];
-                double det = a[0] * inv[0] + a[1] * inv[4] + a[2] * inv[8] + a[3] * inv[12];
-                if (det == 0.0 || double.IsNaN(det) || double.IsInfinity(det)) return zero;
-                Matrix4x4 r = zero;
-                for (int i = 0; i < 16; i++) r[i / 4, i % 4] = (float)(inv[i] / det);
-                return r;
-            }
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs) {
-            Matrix4x4 r = zero;
-            for (int row = 0; row < 4; row++) {
-                for (int col = 0; col < 4; col++) {
-                    r[row, col] = lhs[row, 0] * rhs[0, col] + lhs[row, 1] * rhs[1, col] + lhs[row, 2] * rhs[2, col] + lhs[row, 3] * rhs[3, col];
-                }
-            }
+namespace UnityEngine;
+[Serializable]
+public struct Matrix4x4 {
+    // mRC = row R, column C; storage order is column-major like Unity.
+    public float m00, m10, m20, m30;
+    public float m01, m11, m21, m31;
+    public float m02, m12, m22, m32;
+    public float m03, m13, m23, m33;
+    public float this[int row, int column] { get { return this[row + column * 4]; } set { this[row + column * 4] = value; } }
+    // Column-major index: row + column * 4.
+    public float this[int index] { get { return at(index); } set { at(index) = value; } }
+    [UnscopedRef] ref float at(int i) {
+        if ((uint)i > 15) throw new IndexOutOfRangeException("Invalid matrix index!");
+        return ref Unsafe.Add(ref m00, i);
+    }
+    public static Matrix4x4 identity { get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; } }
+    // Translation * Rotation * Scale.
+    public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
+        float x = q.x * 2f, y = q.y * 2f, z = q.z * 2f;
+        float xx = q.x * x, yy = q.y * y, zz = q.z * z, xy = q.x * y, xz = q.x * z, yz = q.y * z;
+        float wx = q.w * x, wy = q.w * y, wz = q.w * z;
+        Matrix4x4 m = identity;
+        m.m00 = (1f - (yy + zz)) * s.x; m.m10 = (xy + wz) * s.x; m.m20 = (xz - wy) * s.x;
+        m.m01 = (xy - wz) * s.y; m.m11 = (1f - (xx + zz)) * s.y; m.m21 = (yz + wx) * s.y;
+        m.m02 = (xz + wy) * s.z; m.m12 = (yz - wx) * s.z; m.m22 = (1f - (xx + yy)) * s.z;
+        m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
+        return m;
+    }
+    // General inverse (cofactors, in double); a singular matrix gives all zeros like Unity.
+    public Matrix4x4 inverse {
+        get {
+            double[] inv = new double[16];
+            for (int i = 0; i < 16; i++) inv[i] = cofactor(i % 4, i / 4);
+            double det = m00 * inv[0] + m01 * inv[4] + m02 * inv[8] + m03 * inv[12];
+            Matrix4x4 r = new Matrix4x4();
+            if (det == 0.0 || !double.IsFinite(det)) return r;
+            for (int i = 0; i < 16; i++) r[i / 4, i % 4] = (float)(inv[i] / det);
             return r;
         }
-
-        public static Vector4 operator *(Matrix4x4 lhs, Vector4 v) {
-            return new Vector4(
-                lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w,
-                lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
-                lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
-                lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
-        }
-
-        // Full projective transform of a point (divides by w).
-        public Vector3 MultiplyPoint(Vector3 point) {
-            float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            float y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            float z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = 1f / (m30 * point.x + m31 * point.y + m32 * point.z + m33);
-            return new Vector3(x * w, y * w, z * w);
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 point) {
-            return new Vector3(
-                m00 * point.x + m01 * point.y + m02 * point.z + m03,
-                m10 * point.x + m11 * point.y + m12 * point.z + m13,
-                m20 * point.x + m21 * point.y + m22 * point.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 vector) {
-            return new Vector3(
-                m00 * vector.x + m01 * vector.y + m02 * vector.z,
-                m10 * vector.x + m11 * vector.y + m12 * vector.z,
-                m20 * vector.x + m21 * vector.y + m22 * vector.z);
-        }
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) {
-            return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
-                && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-        }
-
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !(lhs == rhs); }
-
-        public override bool Equals(object other) { return other is Matrix4x4 m && Equals(m); }
-
-        public bool Equals(Matrix4x4 other) {
-            for (int i = 0; i < 16; i++) if (!this[i].Equals(other[i])) return false;
-            return true;
-        }
-
-        public override int GetHashCode() {
-            return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
-        }
-
-        public override string ToString() {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            string s = "";
-            for (int row = 0; row < 4; row++) {
-                s += this[row, 0].ToString("F5", c) + "\t" + this[row, 1].ToString("F5", c) + "\t"
-                    + this[row, 2].ToString("F5", c) + "\t" + this[row, 3].ToString("F5", c) + "\n";
-            }
-            return s;
-        }
     }
+    // Signed minor, expanded in the same term order as the usual explicit 4x4 inverse.
+    double cofactor(int row, int col) {
+        double[] m = new double[9];
+        int k = 0;
+        for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) if (i != row && j != col) { m[k] = (k % 3 == 0 && (row + col) % 2 == 1 ? -1.0 : 1.0) * this[i, j]; k++; }
+        return m[0] * m[4] * m[8] - m[0] * m[5] * m[7] - m[3] * m[1] * m[8] + m[3] * m[2] * m[7] + m[6] * m[1] * m[5] - m[6] * m[2] * m[4];
+    }
+    public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
+        Matrix4x4 r = new Matrix4x4();
+        for (int row = 0; row < 4; row++) for (int col = 0; col < 4; col++) r[row, col] = a[row, 0] * b[0, col] + a[row, 1] * b[1, col] + a[row, 2] * b[2, col] + a[row, 3] * b[3, col];
+        return r;
+    }
+    // Full projective transform of a point (divides by w).
+    public Vector3 MultiplyPoint(Vector3 point) => MultiplyPoint3x4(point) * (1f / (m30 * point.x + m31 * point.y + m32 * point.z + m33));
+    public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
+    public Vector3 MultiplyVector(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 }

@@ -1,87 +1,12 @@
 // Stand-in for UnityEngine.Rect (headless engine stand-in).
 using System;
-using System.Globalization;
 
-namespace UnityEngine {
-    [Serializable]
-    public struct Rect : IEquatable<Rect> {
-        public float x;
-        public float y;
-        public float width;
-        public float height;
-
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Rect(Vector2 position, Vector2 size) { x = position.x; y = position.y; width = size.x; height = size.y; }
-
-        public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
-        public Vector2 position {
-            get { return new Vector2(x, y); }
-            set { x = value.x; y = value.y; }
-        }
-
-        public Vector2 size {
-            get { return new Vector2(width, height); }
-            set { width = value.x; height = value.y; }
-        }
-
-        public Vector2 center {
-            get { return new Vector2(x + width / 2f, y + height / 2f); }
-            set { x = value.x - width / 2f; y = value.y - height / 2f; }
-        }
-
-        public Vector2 min {
-            get { return new Vector2(xMin, yMin); }
-            set { xMin = value.x; yMin = value.y; }
-        }
-
-        public Vector2 max {
-            get { return new Vector2(xMax, yMax); }
-            set { xMax = value.x; yMax = value.y; }
-        }
-
-        // Setting a min edge keeps the opposite edge in place.
-        public float xMin {
-            get { return x; }
-            set { float oldMax = xMax; x = value; width = oldMax - x; }
-        }
-
-        public float yMin {
-            get { return y; }
-            set { float oldMax = yMax; y = value; height = oldMax - y; }
-        }
-
-        public float xMax {
-            get { return x + width; }
-            set { width = value - x; }
-        }
-
-        public float yMax {
-            get { return y + height; }
-            set { height = value - y; }
-        }
-
-        public bool Contains(Vector2 point) {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point) {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public static bool operator ==(Rect lhs, Rect rhs) {
-            return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
-        }
-
-        public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
-
-        public override bool Equals(object other) { return other is Rect r && Equals(r); }
-        public bool Equals(Rect other) { return x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height); }
-        public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
-
-        public override string ToString() {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            return "(x:" + x.ToString("F2", c) + ", y:" + y.ToString("F2", c) + ", width:" + width.ToString("F2", c) + ", height:" + height.ToString("F2", c) + ")";
-        }
-    }
+namespace UnityEngine;
+[Serializable]
+public struct Rect {
+    public float x, y, width, height;
+    public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+    public Rect(Vector2 position, Vector2 size) { x = position.x; y = position.y; width = size.x; height = size.y; }
+    public Vector2 size => new Vector2(width, height);
+    public bool Contains(Vector2 point) => point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
 }

@@ -1,127 +1,46 @@
 // Stand-in for UnityEngine.Vector2 (headless engine stand-in).
 using System;
-using System.Globalization;
 
-namespace UnityEngine {
-    [Serializable]
-    public struct Vector2 : IEquatable<Vector2> {
-        public const float kEpsilon = 0.00001f;
-        public const float kEpsilonNormalSqrt = 1e-15f;
-
-        public float x;
-        public float y;
-
-        public Vector2(float x, float y) { this.x = x; this.y = y; }
-
-        public float this[int index] {
-            get {
-                switch (index) {
-                    case 0: return x;
-                    case 1: return y;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-                }
-            }
-            set {
-                switch (index) {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-                }
-            }
-        }
-
-        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-        public static Vector2 down { get { return new Vector2(0f, -1f); } }
-        public static Vector2 left { get { return new Vector2(-1f, 0f); } }
-        public static Vector2 right { get { return new Vector2(1f, 0f); } }
-
-        public void Set(float newX, float newY) { x = newX; y = newY; }
-
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-        public float sqrMagnitude { get { return x * x + y * y; } }
-
-        public Vector2 normalized {
-            get {
-                Vector2 v = new Vector2(x, y);
-                v.Normalize();
-                return v;
-            }
-        }
-
-        public void Normalize() {
-            float mag = magnitude;
-            if (mag > kEpsilon) this = this / mag;
-            else this = zero;
-        }
-
-        public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-        public static float Dot(Vector2 lhs, Vector2 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y; }
-
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-        public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) { return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
-
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta) {
-            Vector2 d = target - current;
-            float sqDist = d.sqrMagnitude;
-            if (sqDist == 0f || (maxDistanceDelta >= 0f && sqDist <= maxDistanceDelta * maxDistanceDelta)) return target;
-            float dist = (float)Math.Sqrt(sqDist);
-            return current + d / dist * maxDistanceDelta;
-        }
-
-        // Unsigned angle in degrees, [0, 180].
-        public static float Angle(Vector2 from, Vector2 to) {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < kEpsilonNormalSqrt) return 0f;
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-        }
-
-        public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-        public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }
-
-        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength) {
-            float sqrMag = vector.sqrMagnitude;
-            if (sqrMag > maxLength * maxLength) {
-                float mag = (float)Math.Sqrt(sqrMag);
-                return vector / mag * maxLength;
-            }
-            return vector;
-        }
-
-        public static Vector2 Min(Vector2 lhs, Vector2 rhs) { return new Vector2(Math.Min(lhs.x, rhs.x), Math.Min(lhs.y, rhs.y)); }
-        public static Vector2 Max(Vector2 lhs, Vector2 rhs) { return new Vector2(Math.Max(lhs.x, rhs.x), Math.Max(lhs.y, rhs.y)); }
-
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
-        public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-        public static Vector2 operator /(Vector2 a, Vector2 b) { return new Vector2(a.x / b.x, a.y / b.y); }
-        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-
-        // Approximate equality like Unity: squared distance below kEpsilon^2.
-        public static bool operator ==(Vector2 lhs, Vector2 rhs) {
-            float dx = lhs.x - rhs.x, dy = lhs.y - rhs.y;
-            return dx * dx + dy * dy < kEpsilon * kEpsilon;
-        }
-
-        public static bool operator !=(Vector2 lhs, Vector2 rhs) { return !(lhs == rhs); }
-
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
-        public override bool Equals(object other) { return other is Vector2 v && Equals(v); }
-        public bool Equals(Vector2 other) { return x.Equals(other.x) && y.Equals(other.y); }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
-
-        public override string ToString() { return ToString("F1"); }
-
-        public string ToString(string format) {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            return "(" + x.ToString(format, c) + ", " + y.ToString(format, c) + ")";
-        }
+namespace UnityEngine;
+[Serializable]
+public struct Vector2 {
+    public const float kEpsilon = 0.00001f;
+    public float x, y;
+    public Vector2(float x, float y) { this.x = x; this.y = y; }
+    public float this[int index] {
+        get { return index == 0 ? x : index == 1 ? y : throw new IndexOutOfRangeException("Invalid Vector2 index!"); }
+        set { if (index == 0) x = value; else if (index == 1) y = value; else throw new IndexOutOfRangeException("Invalid Vector2 index!"); }
     }
+    public static Vector2 zero => new Vector2(0, 0);
+    public static Vector2 one => new Vector2(1, 1);
+    public static Vector2 up => new Vector2(0, 1);
+    public static Vector2 down => new Vector2(0, -1);
+    public static Vector2 left => new Vector2(-1, 0);
+    public static Vector2 right => new Vector2(1, 0);
+    public float magnitude => (float)Math.Sqrt(x * x + y * y);
+    public float sqrMagnitude => x * x + y * y;
+    public Vector2 normalized => ((Vector3)this).normalized;
+    public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
+    public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+    // Same arithmetic as Vector3's with z = 0.
+    public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => Vector3.Lerp(a, b, t);
+    public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta) => Vector3.MoveTowards(current, target, maxDistanceDelta);
+    public static float Angle(Vector2 from, Vector2 to) => Vector3.Angle(from, to);
+    public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+    public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+    public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+    public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+    public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+    public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
+    public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+    public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
+    public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+    // Approximate equality like Unity: squared distance below kEpsilon^2.
+    public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
+    public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+    public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+    public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+    public override bool Equals(object other) => other is Vector2 o && x.Equals(o.x) && y.Equals(o.y);
+    public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
+    public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1})");
 }

@@ -1,149 +1,54 @@
 // Stand-in for UnityEngine.Vector3 (headless engine stand-in).
 using System;
-using System.Globalization;
 
-namespace UnityEngine {
-    [Serializable]
-    public struct Vector3 : IEquatable<Vector3> {
-        public const float kEpsilon = 0.00001f;
-        public const float kEpsilonNormalSqrt = 1e-15f;
-
-        public float x;
-        public float y;
-        public float z;
-
-        public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
-
-        public float this[int index] {
-            get {
-                switch (index) {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-            set {
-                switch (index) {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-        }
-
-        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-        public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
-        public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
-        public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
-        public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-        public Vector3 normalized { get { return Normalize(this); } }
-
-        public static float Magnitude(Vector3 vector) { return vector.magnitude; }
-        public static float SqrMagnitude(Vector3 vector) { return vector.sqrMagnitude; }
-
-        public static Vector3 Normalize(Vector3 value) {
-            float mag = value.magnitude;
-            return mag > kEpsilon ? value / mag : zero;
-        }
-
-        public void Normalize() { this = Normalize(this); }
-
-        public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-        public static float Dot(Vector3 lhs, Vector3 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z; }
-
-        public static Vector3 Cross(Vector3 lhs, Vector3 rhs) {
-            return new Vector3(lhs.y * rhs.z - lhs.z * rhs.y, lhs.z * rhs.x - lhs.x * rhs.z, lhs.x * rhs.y - lhs.y * rhs.x);
-        }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) {
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
-            Vector3 d = target - current;
-            float sqDist = d.sqrMagnitude;
-            if (sqDist == 0f || (maxDistanceDelta >= 0f && sqDist <= maxDistanceDelta * maxDistanceDelta)) return target;
-            float dist = (float)Math.Sqrt(sqDist);
-            return current + d / dist * maxDistanceDelta;
-        }
-
-        // Unsigned angle in degrees, [0, 180].
-        public static float Angle(Vector3 from, Vector3 to) {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < kEpsilonNormalSqrt) return 0f;
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-        }
-
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal) {
-            float sqrMag = Dot(onNormal, onNormal);
-            if (sqrMag < Mathf.Epsilon) return zero;
-            return onNormal * (Dot(vector, onNormal) / sqrMag);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) {
-            float sqrMag = Dot(planeNormal, planeNormal);
-            if (sqrMag < Mathf.Epsilon) return vector;
-            return vector - planeNormal * (Dot(vector, planeNormal) / sqrMag);
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength) {
-            float sqrMag = vector.sqrMagnitude;
-            if (sqrMag > maxLength * maxLength) {
-                float mag = (float)Math.Sqrt(sqrMag);
-                return vector / mag * maxLength;
-            }
-            return vector;
-        }
-
-        public static Vector3 Min(Vector3 lhs, Vector3 rhs) {
-            return new Vector3(Math.Min(lhs.x, rhs.x), Math.Min(lhs.y, rhs.y), Math.Min(lhs.z, rhs.z));
-        }
-
-        public static Vector3 Max(Vector3 lhs, Vector3 rhs) {
-            return new Vector3(Math.Max(lhs.x, rhs.x), Math.Max(lhs.y, rhs.y), Math.Max(lhs.z, rhs.z));
-        }
-
-        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
-        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
-        public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-
-        // Approximate equality like Unity: squared distance below kEpsilon^2.
-        public static bool operator ==(Vector3 lhs, Vector3 rhs) {
-            float dx = lhs.x - rhs.x, dy = lhs.y - rhs.y, dz = lhs.z - rhs.z;
-            return dx * dx + dy * dy + dz * dz < kEpsilon * kEpsilon;
-        }
-
-        public static bool operator !=(Vector3 lhs, Vector3 rhs) { return !(lhs == rhs); }
-
-        public override bool Equals(object other) { return other is Vector3 v && Equals(v); }
-        public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
-
-        public override string ToString() { return ToString("F1"); }
-
-        public string ToString(string format) {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            return "(" + x.ToString(format, c) + ", " + y.ToString(format, c) + ", " + z.ToString(format, c) + ")";
-        }
+namespace UnityEngine;
+[Serializable]
+public struct Vector3 {
+    public const float kEpsilon = 0.00001f;
+    public float x, y, z;
+    public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+    public float this[int index] {
+        get { return index == 0 ? x : index == 1 ? y : index == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
+        set { if (index == 0) x = value; else if (index == 1) y = value; else if (index == 2) z = value; else throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
     }
+    public static Vector3 zero => new Vector3(0, 0, 0);
+    public static Vector3 one => new Vector3(1, 1, 1);
+    public static Vector3 up => new Vector3(0, 1, 0);
+    public static Vector3 down => new Vector3(0, -1, 0);
+    public static Vector3 left => new Vector3(-1, 0, 0);
+    public static Vector3 right => new Vector3(1, 0, 0);
+    public static Vector3 forward => new Vector3(0, 0, 1);
+    public static Vector3 back => new Vector3(0, 0, -1);
+    public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+    public float sqrMagnitude => x * x + y * y + z * z;
+    public Vector3 normalized { get { float mag = magnitude; return mag > kEpsilon ? this / mag : zero; } }
+    public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+    public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+    public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+    public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t); }
+    public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
+        Vector3 d = target - current;
+        float sq = d.sqrMagnitude;
+        return sq == 0f || (maxDistanceDelta >= 0f && sq <= maxDistanceDelta * maxDistanceDelta) ? target : current + d / (float)Math.Sqrt(sq) * maxDistanceDelta;
+    }
+    // Unsigned angle in degrees, [0, 180].
+    public static float Angle(Vector3 from, Vector3 to) {
+        float den = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+        return den < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / den, -1f, 1f)) * Mathf.Rad2Deg;
+    }
+    public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+    public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
+    public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
+    public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+    public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+    public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+    public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+    public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
+    public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+    // Approximate equality like Unity: squared distance below kEpsilon^2.
+    public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
+    public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+    public override bool Equals(object other) => other is Vector3 o && x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z);
+    public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
+    public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
 }
