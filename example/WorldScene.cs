@@ -82,7 +82,7 @@ namespace Example {
                     .with("downloadsText", Build.text("EntryDownloads", go.transform)).with("starsImage", Build.image("EntryStars", go.transform))
                     .with("starsSprite1", Build.sprite("stars 1")).with("starsSprite2", Build.sprite("stars 2")).with("starsSprite3", Build.sprite("stars 3"));
                 entry.backgroundColor = Color.white;
-                entry.backgroundColorAlternate = Color.grey;
+                entry.backgroundColorAlternate = Color.gray;
                 entry.selectedColor = Color.yellow;
                 entry.deselectedFontColor = Color.black;
                 entry.selectedFontColor = Color.blue;
