@@ -5,11 +5,10 @@
 using System.IO;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Example {
     public static class LevelScene {
-        public const float wagonLength = 3f;
+        const float wagonLength = 3f;
         static readonly Material rail = Build.material("Rail");
         static readonly Material[] colours = { Build.material("Variable grey"), Build.material("Variable red"), Build.material("Variable blue"), Build.material("Variable green"), Build.material("Variable yellow") };
 
@@ -42,7 +41,7 @@ namespace Example {
                 foreach (JToken level in world["levels"]) {
                     var id = new LevelId(new WorldId((int)world["id"]), number++);
                     EngineHost.registerScene(id.sceneName(), () => {
-                        levelController(id, (string)level["levelName"], (int)level["timeLimit"], (int)level["passengerTarget"]);
+                        var controller = levelController(id, (string)level["levelName"], (int)level["timeLimit"], (int)level["passengerTarget"]);
                         var rig = Build.obj("Camera Rig", null, typeof(DropIn3D));
                         rig.transform.position = new Vector3(10, 0, 5);
                         var camera = Build.mainCamera(rig.transform);
@@ -62,14 +61,13 @@ namespace Example {
                             place(layout[i].prefab, "Track " + (i + 1), new Vector3(layout[i].x, 0, layout[i].z), layout[i].turn);
                         }
                         var trains = new[] { placeTrain(train, "Train", new Vector3(0, 0, 4), 0), placeTrain(rival, "Rival", new Vector3(20, 0, 6), 180) };
-                        place(car, "Car", new Vector3(10, 0, 25), 0);
+                        var cars = new[] { (Car)placeTrain(car, "Car", new Vector3(10, 0, 25), 0) };
                         var red = place(station, "Station 1", new Vector3(-2.5f, 0, 5), 0).GetComponent<Station>();
                         red.type = 1;
                         red.generateType0 = true;
                         var blue = place(station, "Station 2", new Vector3(22.5f, 0, 5), 0).GetComponent<Station>();
                         blue.generateType1 = true;
-                        Object.FindObjectOfType<LevelController>().with("trains", trains).with("cars", new[] { Object.FindObjectOfType<Car>() })
-                            .with("stations", new[] { red, blue });
+                        controller.with("trains", trains).with("cars", cars).with("stations", new[] { red, blue });
                     });
                 }
             }
@@ -178,7 +176,7 @@ namespace Example {
             w.brakeLights = new GameObject[0];
             w.brakeParticles = new ParticleSystem[0];
             w.materials = seats > 0 ? colours : new Material[0];
-            if (w is Train t) t.userControl = !(w is Car);
+            if (w is Car car) car.userControl = false;
             return w;
         }
 
