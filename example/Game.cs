@@ -18,6 +18,7 @@ namespace Example {
             StartScenes.register();
             WorldScene.register();
             LevelSelectScene.register();
+            LevelScene.register();
         }
 
         /// The game starts at the wait screen.
