@@ -16,6 +16,8 @@ namespace Example {
                 EngineHost.registerResource((string)world["hatsName"], hatTheme((string)world["hatsName"]));
             }
             StartScenes.register();
+            WorldScene.register();
+            LevelSelectScene.register();
             LevelScene.register();
             EditorScene.register();
         }
