@@ -193,6 +193,7 @@ namespace Example {
             var tips = Build.ui("Tips", canvas).add<EditorTipsOverlay>();
             tips.gameObject.add<Fade>().DisableOnFadeOut = true;
             Build.button("TipsClose", tips.transform, tips, "clicked");
+            tips.gameObject.SetActive(false);
             var keys = Build.obj("Hotkeys");
             hotkey(keys, KeyCode.Escape, ui, "deselectPiece");
             hotkey(keys, KeyCode.F, ui, "flipPiece");

@@ -158,10 +158,8 @@ public class EditorTests : GameTest {
         EngineHost.step();
         Assert.Empty(level.placedPieces);
 
-        EngineHost.keys(KeyCode.F1);
-        EngineHost.step();
-        Assert.Null(GameObject.Find("Tips"));
         Assert.Equal("120", find<InputField>("Time limit").text);
+        Assert.Null(GameObject.Find("Tips"));
         EngineHost.keys(KeyCode.F1);
         EngineHost.step();
         EngineHost.click("TipsClose");
