@@ -158,6 +158,7 @@ public class OnlineTests : GameTest, IDisposable {
         server?.WaitForExit();
         EditorController.playOnlineLevelMode = false;
         EditorController.onlineLevelJson = EditorController.onlineLevelId = null;
+        Wagon.crashParent = null; // the online level's play mode set it to its crash container
         Type.GetType("World.LevelBrowserUI, Assembly-CSharp").GetField("preselectedLevelId").SetValue(null, null);
         base.Dispose();
         Directory.Delete(levels, true);
