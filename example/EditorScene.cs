@@ -29,13 +29,14 @@ namespace Example {
                 foreach (var end in rails(go, "Rails", straight[0], straight[2]).GetComponentsInChildren<TrackConnector>()) end.gameObject.add<StraightTrackConnector>();
                 go.AddComponent(typeof(EditorSwitchPiece).Assembly.GetType("LevelEditor.EditorRoadCrossingPiece"));
             }), symmetrical: true);
-            piece("station", PieceType.station, solid("Station", new Vector3(1, 0.5f, 1), go => go.add<Station>()));
             piece("tree", PieceType.decoration, solid("Tree", new Vector3(0.5f, 1, 0.5f)), symmetrical: true);
             var person = EngineHost.prefab("Person", go => {
                 go.add<MeshRenderer>();
+                go.add<BoxCollider>().enabled = false;
                 go.add<Person>().with("materials", Array.ConvertAll(new[] { "red", "blue", "green", "yellow" }, c => Build.material("Variable " + c)));
             });
             var explosion = particles("Explosion");
+            piece("station", PieceType.station, solid("Station", new Vector3(1, 0.5f, 1), go => go.add<Station>().with("personPrefab", person)));
             Func<GameObject> train = () => EngineHost.prefab("Train", go => {
                 LevelScene.trainPrefab("Engine and wagon", 2, person, explosion).transform.SetParent(go.transform, false);
                 foreach (Wagon w in go.GetComponentsInChildren<Wagon>()) pick(w);
@@ -138,6 +139,7 @@ namespace Example {
             Build.button("Flip", bar, ui, "flipPiece");
             Build.button("Delete", bar, ui, "deleteButtonPressed");
             Build.button("New", bar, ui, "newButtonPressed");
+            Build.button("Save", bar, ui, "saveButtonPressed");
             Build.button("Play", canvas, ui, "playButtonPressed");
             InputField field(string name, string method) {
                 var f = Build.ui(name, bar).add<InputField>();
@@ -177,6 +179,7 @@ namespace Example {
             ui.with("editModeObjects", new[] { bar.gameObject, inputObject }).with("themeButtons", themeButtons)
                 .with("nameField", field("Level name", "setLevelName")).with("timeLimitField", field("Time limit", "setTimeLimit"))
                 .with("passengerTargetField", field("Passenger target", "setPassengerTarget"));
+            field("Load", "loadLevel");
 
             var audio = Build.obj("Editor audio", null, typeof(AudioSource)).add<EditorAudio>();
             audio.with("audioSource", audio.GetComponent<AudioSource>()).with("buildSound", Build.clip("build")).with("demolishSound", Build.clip("demolish"));
@@ -215,7 +218,11 @@ namespace Example {
         /// The LevelController prefab the editor plays its level with, with its HUD and audio.
         static LevelController levelControlPrefab() {
             LevelController controller = null;
-            EngineHost.prefab("Level controller", go => controller = LevelScene.levelController(default(LevelId), "", 0, 0));
+            EngineHost.prefab("Level controller", go => {
+                controller = LevelScene.levelController(default(LevelId), "", 0, 0);
+                var back = ((Button)EngineHost.get(controller.GetComponentInChildren<GameCanvas>(true), "returnButton")).gameObject;
+                EngineHost.set(back.AddComponent(typeof(Piece).Assembly.GetType("LevelEditor.WorldBackButtonIcon")), "backToWorldBrowserSprite", Build.sprite("World browser"));
+            });
             controller.levelEditorMode = true;
             return controller;
         }

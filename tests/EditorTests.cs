@@ -15,8 +15,8 @@ public class EditorTests : GameTest {
         editor = Object.FindObjectOfType<EditorController>();
     }
 
-    static void pick(string piece) { EngineHost.call("LevelEditorUI", "selectPiece", "Pieces/" + piece); }
-    static void place(string piece, params float[] xz) {
+    internal static void pick(string piece) { EngineHost.call("LevelEditorUI", "selectPiece", "Pieces/" + piece); }
+    internal static void place(string piece, params float[] xz) {
         pick(piece);
         for (int i = 0; i < xz.Length; i += 2) click(xz[i], xz[i + 1]);
     }
@@ -27,7 +27,7 @@ public class EditorTests : GameTest {
         EngineHost.step();
     }
     static void press(int button = 0, bool down = true) { EngineHost.mouseButton(button, down); EngineHost.step(); }
-    static void click(float x, float z, int button = 0) { at(x, z); press(button); press(button, false); }
+    internal static void click(float x, float z, int button = 0) { at(x, z); press(button); press(button, false); }
     static T find<T>(string name) { return EngineHost.find(name).GetComponent<T>(); }
     static GameObject cursor { get { return find<EditorCursor>("Editor input").cursorObject; } }
 

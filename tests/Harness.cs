@@ -13,6 +13,8 @@ public abstract class GameTest : IDisposable {
         Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", steamFolder);
         EngineHost.reset();
         EngineHost.output = null;
+        // IO keeps the first Steam folder's levels folder; each test has its own.
+        typeof(LevelEditor.IO).GetField("_folderPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Example.Game.setup();
     }
 

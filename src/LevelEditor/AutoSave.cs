@@ -1,6 +1,9 @@
 using UnityEngine;
 
 namespace LevelEditor {
+/// <summary>
+/// Writes the editor's level to its level file whenever it has changed.
+/// </summary>
 public class AutoSave : MonoBehaviour {
 	private CustomLevel level;
 
@@ -9,10 +12,17 @@ public class AutoSave : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The level the editor opens on; none until levels are kept in files.
+	/// The newest level file, or null when there is none.
 	/// </summary>
 	public CustomLevel getPersistentLevel() {
-		return null;
+		var path = IO.getNewestFromPaths(IO.getFilePaths());
+		return path == null ? null : IO.loadLevel(path);
+	}
+
+	void Update() {
+		if (level != null && level.properties.changed) {
+			IO.saveLevel(IO.getPathForFilename(level.properties.name), level);
+		}
 	}
 }
 }

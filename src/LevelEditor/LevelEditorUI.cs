@@ -4,8 +4,8 @@ using UnityEngine.UI;
 
 namespace LevelEditor {
 /// <summary>
-/// The editor's bars: its buttons pick a piece (and flip it), delete, start a new level, play, and
-/// set the level's name, time limit, passenger target and theme.
+/// The editor's bars: its buttons pick a piece (and flip it), delete, start, save and load a level,
+/// play, and set the level's name, time limit, passenger target and theme.
 /// </summary>
 public class LevelEditorUI : MonoBehaviour {
 	[SerializeField] private GameObject[] editModeObjects;
@@ -74,6 +74,23 @@ public class LevelEditorUI : MonoBehaviour {
 
 	public void newButtonPressed() {
 		onNewLevel?.Invoke();
+	}
+
+	/// <summary>
+	/// Saves the level to the level file named by the level's name.
+	/// </summary>
+	public void saveButtonPressed() {
+		IO.saveLevel(IO.getPathForFilename(level.properties.name), level);
+	}
+
+	/// <summary>
+	/// Opens the level file of that name, when there is one.
+	/// </summary>
+	public void loadLevel(string filename) {
+		var path = IO.getPathForFilename(filename);
+		if (IO.doesPathExist(path)) {
+			onLevelLoaded?.Invoke(IO.loadLevel(path));
+		}
 	}
 
 	public void playButtonPressed() {
