@@ -26,7 +26,8 @@ public class OnlineTests : GameTest, IDisposable {
 
     void level(string id, string name, int downloads, string date, bool completed = false) {
         File.WriteAllText(Path.Combine(levels, id + ".conduct"), "{\"version\":\"1.1\",\"properties\":{\"name\":\"" + name
-            + "\",\"timeLimit\":90,\"passengerTarget\":12,\"completedByAuthor\":" + completed.ToString().ToLower() + "}}");
+            + "\",\"timeLimit\":90,\"passengerTarget\":12,\"completedByAuthor\":" + completed.ToString().ToLower() + "},"
+            + "\"pieceInfos\":[{\"pieceName\":\"tree\"}],\"stationInfos\":[],\"wagonInfos\":[]}");
         File.WriteAllText(Path.Combine(levels, id + ".json"), $"{{\"username\":\"ann\",\"created_at\":\"{date}T12:00:00Z\",\"downloads\":{downloads}}}");
     }
 
@@ -100,7 +101,6 @@ public class OnlineTests : GameTest, IDisposable {
         Assert.Null(find("ThumbnailSpinner"));
 
         GameObject.FindObjectsOfType<World.LevelListEntryUI>()[1].button.onClick.Invoke();
-        EngineHost.frames(2);
         Assert.Equal("Alpha Loop", text("DetailName"));
         Assert.Equal("level editor author completed".localized(), text("DetailAuthorCompletion"));
         Assert.Equal(Color.green, find("DetailAuthorCompletion").GetComponent<Text>().color);
@@ -126,19 +126,34 @@ public class OnlineTests : GameTest, IDisposable {
     }
 
     [Fact]
-    public void playDownloadsTheLevelAndOpensTheEditorOnline() {
+    public void playDownloadsAndPlaysTheLevelOnline() {
         open();
+        GameObject.FindObjectsOfType<World.LevelListEntryUI>()[1].button.onClick.Invoke();
         press("Play");
         // A header press while the level downloads does nothing.
         press("NameHeader");
         Assert.Null(find("NameArrow"));
-        EngineHost.frames(3);
+        EngineHost.frames(5);
         Assert.Equal("Level editor", EngineHost.activeScene);
-        Assert.True(EditorController.playOnlineLevelMode);
-        Assert.Equal("beta", EditorController.onlineLevelId);
-        Assert.Equal(File.ReadAllText(Path.Combine(levels, "beta.conduct")), EditorController.onlineLevelJson);
         Assert.Contains("online_level_downloaded", data.steam.client.Achievements.Unlocked);
-        Assert.Contains("\"downloads\":31", File.ReadAllText(Path.Combine(levels, "beta.json")));
+        Assert.Contains("\"downloads\":8", File.ReadAllText(Path.Combine(levels, "alpha.json")));
+
+        // It plays at once, unsaved, keeps the best rating and counts passengers online.
+        EngineHost.frames(2);
+        Assert.Contains("LevelName: Alpha Loop", EngineHost.texts());
+        var control = GameObject.FindObjectOfType<LevelController>();
+        control.didTransportPassengers(4);
+        control.winLevel(Rating.twoStars);
+        EngineHost.click("Retry");
+        GameObject.FindObjectOfType<LevelController>().winLevel(Rating.oneStar);
+        EngineHost.step();
+        Assert.Equal(Rating.twoStars, data.getOnlineRating("alpha"));
+        Assert.Empty(Directory.GetFiles(steamFolder, "*.conduct", SearchOption.AllDirectories));
+        Assert.Equal("World browser", find("Return").GetComponent<Image>().sprite.name);
+        EngineHost.click("Return");
+        EngineHost.frames(5);
+        Assert.Equal("Alpha Loop", text("DetailName"));
+        Assert.Equal(string.Format("online passenger transported total".localized(), 4), text("PassengersTotal"));
     }
 
     [Fact]
@@ -158,7 +173,6 @@ public class OnlineTests : GameTest, IDisposable {
         server?.WaitForExit();
         EditorController.playOnlineLevelMode = false;
         EditorController.onlineLevelJson = EditorController.onlineLevelId = null;
-        Wagon.crashParent = null; // the online level's play mode set it to its crash container
         Type.GetType("World.LevelBrowserUI, Assembly-CSharp").GetField("preselectedLevelId").SetValue(null, null);
         base.Dispose();
         Directory.Delete(levels, true);
