@@ -76,9 +76,6 @@ public class LevelEditorUI : MonoBehaviour {
 		onNewLevel?.Invoke();
 	}
 
-	/// <summary>
-	/// Saves the level to the level file named by the level's name.
-	/// </summary>
 	public void saveButtonPressed() {
 		IO.saveLevel(IO.getPathForFilename(level.properties.name), level);
 	}
