@@ -33,16 +33,6 @@ public static class JsonUtility {
         if (IsUnityObject(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
         return Parse(() => serializer.Deserialize(new JsonTextReader(new StringReader(json)), type) ?? throw new ArgumentException("JSON parse error: The document root must be an object."));
     }
-    public static void FromJsonOverwrite(string json, object objectToOverwrite) {
-        if (string.IsNullOrEmpty(json)) return;
-        if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-        Parse(() => {
-            JsonTextReader reader = new JsonTextReader(new StringReader(json));
-            serializer.Populate(reader, objectToOverwrite);
-            while (reader.Read()) if (reader.TokenType != JsonToken.Comment) throw new JsonReaderException("Additional text found after the root object.");
-            return null;
-        });
-    }
     static object Parse(Func<object> f) {
         try { return f(); } catch (Exception e) when (e is JsonException || e is FormatException || e is InvalidCastException || e is OverflowException) {
             throw new ArgumentException("JSON parse error: " + e.Message, e);

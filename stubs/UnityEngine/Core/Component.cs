@@ -16,7 +16,6 @@ namespace UnityEngine {
 
         public Component GetComponent(Type type) { return gameObjectRaw.GetComponent(type); }
         public T GetComponent<T>() { return gameObjectRaw.GetComponent<T>(); }
-        public bool TryGetComponent<T>(out T component) { return gameObjectRaw.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return gameObjectRaw.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObjectRaw.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectRaw.GetComponentsInChildren<T>(includeInactive); }
@@ -67,6 +66,5 @@ namespace UnityEngine {
         public void Invoke(string methodName, float time) {
             Engine.coroutines.Add(new Coroutine(this, Engine.delayed(time, () => Engine.message(this, methodName, null))));
         }
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -181,33 +181,11 @@ namespace UnityEngine {
     }
 
     public class YieldInstruction { }
-    public class CustomYieldInstruction : IEnumerator {
-        public virtual bool keepWaiting { get { return false; } }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
     public sealed class WaitForSeconds : YieldInstruction {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitUntil : CustomYieldInstruction {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 
     public class AsyncOperation : YieldInstruction {
         public bool isDone { get; private set; }

@@ -97,7 +97,6 @@ namespace UnityEngine {
             foreach (Component c in components) if (c is T t && !c.destroyed) return t;
             return default(T);
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
@@ -126,8 +125,6 @@ namespace UnityEngine {
         public static GameObject Find(string name) {
             return Engine.sceneObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) {
             return Engine.sceneObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
         }

@@ -52,7 +52,6 @@ namespace UnityEngine {
             _parent.children.Insert(Mathf.Clamp(index, 0, _parent.children.Count), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public bool IsChildOf(Transform p) {
             for (Transform t = this; t != null; t = t._parent) if (t == p) return true;
             return false;
@@ -61,7 +60,6 @@ namespace UnityEngine {
             foreach (Transform c in children) if (c.name == n) return c;
             return null;
         }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 
         public Matrix4x4 localToWorldMatrix {
             get {
@@ -93,17 +91,10 @@ namespace UnityEngine {
 
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
 
-        public void Translate(Vector3 t) { localPosition += localRotation * t; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-        public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
-        public void LookAt(Transform target) { LookAt(target.position); }
     }
 
     public sealed class RectTransform : Transform {
@@ -132,9 +123,5 @@ namespace UnityEngine {
             get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
             set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
         }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 }

@@ -18,16 +18,11 @@ public static class Mathf {
     public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
     public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
     public static float MoveTowards(float current, float target, float maxDelta) => Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
     public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-    public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
-    public static float DeltaAngle(float current, float target) { float delta = Repeat(target - current, 360f); return delta > 180f ? delta - 360f : delta; }
     public static float Floor(float f) => (float)Math.Floor(f);
     public static float Round(float f) { return (float)Math.Round(f); } // banker's rounding, like Unity
-    public static int FloorToInt(float f) => (int)Math.Floor(f);
     public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-    public static int RoundToInt(float f) => (int)Math.Round(f);
     public static float Sqrt(float f) => (float)Math.Sqrt(f);
     public static float Pow(float f, float p) => (float)Math.Pow(f, p);
     public static float Sin(float f) => (float)Math.Sin(f);
@@ -36,6 +31,5 @@ public static class Mathf {
     public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
     // Unity's Sign: 1 for zero and positives, -1 for negatives.
     public static float Sign(float f) => f >= 0f ? 1f : -1f;
-    public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(0.000001f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
     public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
 }

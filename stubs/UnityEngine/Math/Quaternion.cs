@@ -100,16 +100,6 @@ public struct Quaternion {
         float mag = (float)Math.Sqrt(Dot(q, q));
         return mag < Mathf.Epsilon ? identity : new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
     }
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
-        double dot = Dot(a, b), tt = Mathf.Clamp01(t), bx = b.x, by = b.y, bz = b.z, bw = b.w, wa = 1.0 - tt, wb = tt;
-        if (dot < 0.0) { dot = -dot; bx = -bx; by = -by; bz = -bz; bw = -bw; }
-        if (dot <= 0.9995) {
-            double theta = Math.Acos(dot), sinTheta = Math.Sin(theta);
-            wa = Math.Sin((1.0 - tt) * theta) / sinTheta;
-            wb = Math.Sin(tt * theta) / sinTheta;
-        }
-        return Normalize(new Quaternion((float)(wa * a.x + wb * bx), (float)(wa * a.y + wb * by), (float)(wa * a.z + wb * bz), (float)(wa * a.w + wb * bw)));
-    }
     public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
         float sign = Dot(a, b) < 0f ? -1f : 1f;
         t = Mathf.Clamp01(t);

@@ -15,9 +15,6 @@ namespace UnityEngine.Events {
         internal List<(Object target, string method, object argument)> persistent = new List<(Object, string, object)>();
         protected readonly List<Delegate> listeners = new List<Delegate>();
 
-        public int GetPersistentEventCount() { return persistent.Count; }
-        public string GetPersistentMethodName(int index) { return persistent[index].method; }
-        public Object GetPersistentTarget(int index) { return persistent[index].target; }
         public void RemoveAllListeners() { listeners.Clear(); }
         internal void addPersistent(Object target, string method, object argument) { persistent.Add((target, method, argument)); }
 

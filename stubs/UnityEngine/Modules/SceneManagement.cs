@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement {
         internal Scene(string name) { m_Name = name; }
         public string name { get { return m_Name; } }
         public bool IsValid() { return !string.IsNullOrEmpty(m_Name); }
-        public bool isLoaded { get { return IsValid(); } }
     }
 
     public enum LoadSceneMode { Single, Additive }
@@ -36,16 +35,13 @@ namespace UnityEngine.Video {
         public delegate void EventHandler(VideoPlayer source);
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
         public event EventHandler loopPointReached;
-        public event EventHandler prepareCompleted;
         public event ErrorEventHandler errorReceived;
         public VideoClip clip;
         public string url;
-        public bool isLooping;
         public bool playOnAwake = true;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Prepare() { prepareCompleted?.Invoke(this); }
         internal void end() { isPlaying = false; loopPointReached?.Invoke(this); }
         internal void fail(string message) { isPlaying = false; errorReceived?.Invoke(this, message); }
         internal override void engineAwake() { if (playOnAwake) isPlaying = true; }

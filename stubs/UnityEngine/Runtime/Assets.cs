@@ -15,8 +15,6 @@ namespace UnityEngine {
         public Texture mainTexture;
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
         public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
-        public void SetColor(string property, Color value) { color = value; }
-        public void SetFloat(string property, float value) { }
     }
 
     public class Texture : Object {
@@ -24,26 +22,16 @@ namespace UnityEngine {
         public virtual int height { get; set; }
     }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture2D : Texture {
-        byte[] encoded;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         /// Reads the size from PNG bytes (IHDR chunk); keeps the bytes for EncodeToPNG.
         public bool LoadImage(byte[] data) {
             if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
             width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
             height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-            encoded = data;
             return true;
         }
-        public byte[] EncodeToPNG() { return encoded; }
-        public void Apply() { }
-    }
-
-    public class RenderTexture : Texture {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     public sealed class Sprite : Object {
@@ -53,16 +41,11 @@ namespace UnityEngine {
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot }; }
     }
 
-    public enum IndexFormat { UInt16, UInt32 }
 
     public sealed class Mesh : Object {
         public Vector3[] vertices = new Vector3[0];
         public int[] triangles = new int[0];
-        public Vector3[] normals = new Vector3[0];
-        public Vector2[] uv = new Vector2[0];
-        public IndexFormat indexFormat;
         public int vertexCount { get { return vertices.Length; } }
-        public int subMeshCount { get { return 1; } set { } }
         public Bounds bounds {
             get {
                 if (vertices.Length == 0) return new Bounds();
@@ -71,8 +54,6 @@ namespace UnityEngine {
                 return b;
             }
         }
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
         /// Concatenates the meshes, each moved by its matrix when useMatrices is set.
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true) {
@@ -91,7 +72,6 @@ namespace UnityEngine {
 
     public struct CombineInstance {
         public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
     }
 
@@ -110,12 +90,9 @@ namespace UnityEngine {
         public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
         public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-        public bool isVisible { get { return enabled; } }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-    public class Light : Behaviour { public float intensity = 1; public LightShadows shadows; }
-    public enum LightShadows { None, Hard, Soft }
 
     public sealed class AudioClip : Object {
         public float length { get; private set; }
@@ -130,7 +107,6 @@ namespace UnityEngine {
     public class AudioSource : Behaviour {
         public AudioClip clip;
         public float volume = 1;
-        public float pitch = 1;
         public bool mute;
         public bool loop;
         public bool playOnAwake = true;
@@ -141,10 +117,7 @@ namespace UnityEngine {
         public float time { get { return startedAt < 0 ? 0 : Time.time - startedAt; } set { } }
         public void Play() { startedAt = Time.time; }
         public void Stop() { startedAt = -1; }
-        public void Pause() { }
-        public void UnPause() { }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { oneShots.Add(clip); }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1) { }
         internal override void engineAwake() { if (playOnAwake && enabledRaw && clip != null) Play(); }
     }
 
@@ -193,7 +166,6 @@ namespace UnityEngine {
             if (obj is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
             return null;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public static class Gizmos {
@@ -201,8 +173,5 @@ namespace UnityEngine {
         public static Matrix4x4 matrix;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 }

@@ -4,20 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour {
         public float fieldOfView = 60;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000;
-        public bool orthographic;
-        public float orthographicSize = 5;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public RenderTexture targetTexture;
-        public bool allowHDR, allowMSAA;
 
         /// The enabled camera tagged MainCamera.
         public static Camera main {
@@ -30,31 +20,19 @@ namespace UnityEngine {
                 return null;
             }
         }
-        public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         float tanHalf { get { return Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
 
         public Vector3 WorldToScreenPoint(Vector3 position) {
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            if (orthographic) {
-                return new Vector3((p.x / (orthographicSize * aspect) + 1) / 2 * Screen.width, (p.y / orthographicSize + 1) / 2 * Screen.height, p.z);
-            }
             return new Vector3((p.x / (p.z * tanHalf * aspect) + 1) / 2 * Screen.width, (p.y / (p.z * tanHalf) + 1) / 2 * Screen.height, p.z);
         }
         public Ray ScreenPointToRay(Vector3 position) {
             float nx = position.x / Screen.width * 2 - 1, ny = position.y / Screen.height * 2 - 1;
-            if (orthographic) {
-                Vector3 o = transform.position + transform.rotation * new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, nearClipPlane);
-                return new Ray(o, transform.forward);
-            }
             Vector3 local = new Vector3(nx * tanHalf * aspect, ny * tanHalf, 1);
             Vector3 dir = transform.rotation * local;
             return new Ray(transform.position + dir * nearClipPlane, dir);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ScreenPointToRay(position).origin + ScreenPointToRay(position).direction * position.z; }
-        public void Render() { }
     }
 
     public struct AnimatorStateInfo {
@@ -62,10 +40,8 @@ namespace UnityEngine {
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public bool IsName(string name) { return this.name == name; }
-        public int shortNameHash { get { return Animator.StringToHash(name); } }
     }
 
-    public class RuntimeAnimatorController : Object { }
 
     /// A trigger moves the animator into the state the host gave for it, for that state's length;
     /// then it returns to its default state.
@@ -74,28 +50,14 @@ namespace UnityEngine {
         internal string defaultState = "Idle";
         string state;
         float stateStart;
-        readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-        readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-        public float speed = 1;
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public readonly List<int> triggersSet = new List<int>();
 
         public static int StringToHash(string name) {
             unchecked { int h = 23; foreach (char c in name) h = h * 31 + c; return h; }
         }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) {
-            triggersSet.Add(id);
             if (transitions.TryGetValue(id, out var t)) { state = t.state; stateStart = Time.time; }
         }
-        public void ResetTrigger(string name) { }
-        public void ResetTrigger(int id) { }
-        public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(StringToHash(name), out bool v) && v; }
-        public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(StringToHash(name), out float v) ? v : 0; }
-        public void SetInteger(string name, int value) { floats[StringToHash(name)] = value; }
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; stateStart = Time.time; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
             string current = defaultState;
             float length = 1;
@@ -120,10 +82,6 @@ namespace UnityEngine {
             public bool loop { get { return system.looping; } set { system.looping = value; } }
             public bool playOnAwake { get { return system.playOnAwake; } set { system.playOnAwake = value; } }
         }
-        public struct EmissionModule {
-            internal ParticleSystem system;
-            public bool enabled { get { return system.emitting; } set { system.emitting = value; } }
-        }
         internal float duration = 1;
         internal bool looping;
         internal bool playOnAwake = true;
@@ -133,16 +91,13 @@ namespace UnityEngine {
         public int emittedCount { get; private set; }
 
         public MainModule main { get { return new MainModule { system = this }; } }
-        public EmissionModule emission { get { return new EmissionModule { system = this }; } }
         [Obsolete] public bool enableEmission { get { return emitting; } set { emitting = value; } }
         public bool isPlaying { get { return startedAt >= 0 && (looping || Time.time - startedAt < duration); } }
-        public bool isStopped { get { return !isPlaying; } }
         public bool IsAlive(bool withChildren = true) { return isPlaying || Time.time - lastEmit < duration; }
         public void Play(bool withChildren = true) { startedAt = Time.time; }
         public void Stop(bool withChildren = true) { startedAt = -1; }
         public void Clear(bool withChildren = true) { emittedCount = 0; }
         public void Emit(int count) { emittedCount += count; lastEmit = Time.time; }
-        public int particleCount { get { return emittedCount; } }
         internal override void engineAwake() { if (playOnAwake) Play(); }
         internal override void copyExtra(Component copy, Dictionary<Object, Object> map) {
             var p = (ParticleSystem)copy;

@@ -20,10 +20,6 @@ namespace UnityEngine {
         static readonly HashSet<KeyCode> releaseNext = new HashSet<KeyCode>();
         static Vector3 nextMouse;
         public static Vector3 mousePosition { get; private set; }
-        public static Vector2 mouseScrollDelta { get; private set; }
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static int touchCount { get { return 0; } }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -34,7 +30,6 @@ namespace UnityEngine {
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axisName) { return axisName == "Mouse ScrollWheel" ? mouseScrollDelta.y : 0; }
 
         static readonly Dictionary<string, KeyCode> names = new Dictionary<string, KeyCode>(StringComparer.OrdinalIgnoreCase) {
             { "space", KeyCode.Space }, { "return", KeyCode.Return }, { "enter", KeyCode.Return }, { "escape", KeyCode.Escape },

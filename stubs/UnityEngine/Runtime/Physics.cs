@@ -19,7 +19,6 @@ namespace UnityEngine {
         public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
@@ -55,19 +54,13 @@ namespace UnityEngine {
 
     public class Rigidbody : Component {
         public float mass = 1;
-        public float drag;
-        public bool isKinematic;
-        public bool useGravity = true;
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += force / Mathf.Max(mass, 0.0001f) * Time.fixedDeltaTime; }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += torque * Time.fixedDeltaTime; }
     }
 
     public static class Physics {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = ~0;
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
         static IEnumerable<Collider> colliders(int layerMask) {
             return Engine.sceneObjects().Where(go => go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
@@ -87,11 +80,6 @@ namespace UnityEngine {
         public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray, out RaycastHit _, maxDistance, layerMask); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) {
-            var hits = new List<RaycastHit>();
-            foreach (Collider c in colliders(layerMask)) if (hitBox(ray, c, out RaycastHit hit) && hit.distance <= maxDistance) hits.Add(hit);
-            return hits.ToArray();
         }
 
         /// Slab test in the collider's local space, so rotation and scale of the box count.

@@ -6,24 +6,17 @@ using System.Linq;
 
 namespace UnityEngine {
     public static class Time {
-        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale = 1;
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
         internal static void advance(float dt) {
             frameCount++;
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
         }
-        internal static void reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; timeScale = 1; frameCount = 0; }
+        internal static void reset() { time = deltaTime = 0; timeScale = 1; frameCount = 0; }
     }
 
     public static class Debug {
@@ -35,9 +28,6 @@ namespace UnityEngine {
         public static void LogError(object message) { EngineHost.errors.Add("" + message); EngineHost.write("[Error] " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { LogError(exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
     }
 
     public struct Resolution {
@@ -51,7 +41,6 @@ namespace UnityEngine {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static bool fullScreen;
-        public static float dpi { get { return 96; } }
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static Resolution[] resolutions { get; } = new[] { res(1280, 720), res(1366, 768), res(1600, 900), res(1920, 1080), res(2560, 1440) };
         static Resolution res(int w, int h) { return new Resolution { width = w, height = h, refreshRate = 60 }; }
@@ -60,30 +49,19 @@ namespace UnityEngine {
         }
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
 
     public static class Application {
         public static int targetFrameRate = -1;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string version { get { return "1.0"; } }
-        public static string persistentDataPath { get { return EngineHost.dataFolder; } }
         public static void Quit() { Engine.quit(); }
-        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
     }
 
     public static class SystemInfo {
         public static string deviceUniqueIdentifier { get { return Environment.MachineName + "-" + Environment.UserName; } }
-        public static string deviceModel { get { return "Headless"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
     public static class Cursor {
         public static bool visible = true;
-        public static CursorLockMode lockState;
     }
 
     public struct LayerMask {
@@ -94,7 +72,6 @@ namespace UnityEngine {
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int mask) { return new LayerMask { m_Mask = mask }; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(layers, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < layers.Length ? layers[layer] ?? "" : ""; }
         public static int GetMask(params string[] layerNames) { return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l)); }
     }
 
