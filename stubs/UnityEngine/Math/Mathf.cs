@@ -21,7 +21,6 @@ public static class Mathf {
     public static float MoveTowards(float current, float target, float maxDelta) => Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
     public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
     public static float Floor(float f) => (float)Math.Floor(f);
-    public static float Round(float f) { return (float)Math.Round(f); } // banker's rounding, like Unity
     public static int CeilToInt(float f) => (int)Math.Ceiling(f);
     public static float Sqrt(float f) => (float)Math.Sqrt(f);
     public static float Pow(float f, float p) => (float)Math.Pow(f, p);

@@ -7,7 +7,6 @@ namespace UnityEngine.SceneManagement {
         readonly string m_Name;
         internal Scene(string name) { m_Name = name; }
         public string name { get { return m_Name; } }
-        public bool IsValid() { return !string.IsNullOrEmpty(m_Name); }
     }
 
     public enum LoadSceneMode { Single, Additive }

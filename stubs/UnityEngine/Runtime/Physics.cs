@@ -28,7 +28,6 @@ namespace UnityEngine {
         internal bool enabledRaw = true;
         public bool enabled { get { return enabledRaw; } set { enabledRaw = value; } }
         public bool isTrigger;
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal virtual Vector3 localCenter { get { return Vector3.zero; } }
         internal virtual Vector3 localSize { get { return Vector3.zero; } }
         public Bounds bounds {
