@@ -129,7 +129,7 @@ namespace Example {
 
         /// <summary>
         /// A train prefab: the locomotive and its wagons side by side under one root, chained
-        /// through Wagon.wagon, each with seats, a mesh with a box collider and a tap child.
+        /// through Wagon.wagon, each with seats, a mesh with a box collider and a tap child (see wagon).
         /// </summary>
         public static GameObject trainPrefab(string name, int wagons, GameObject person, GameObject explosion) {
             return EngineHost.prefab(name, go => {
@@ -137,11 +137,6 @@ namespace Example {
                 for (int i = 0; i < wagons; i++) {
                     Wagon w = wagon(go.transform, i == 0 ? "Locomotive" : "Wagon " + i, i == 0 ? typeof(Train) : typeof(Wagon), 2, person, explosion);
                     w.transform.localPosition = new Vector3(0, 0, -i * wagonLength);
-                    var tap = Build.obj("Tap", w.transform, typeof(WagonInteract));
-                    tap.layer = LayerMask.NameToLayer("Interactable");
-                    var box = tap.add<BoxCollider>();
-                    box.center = new Vector3(0, 0.75f, wagonLength / 2);
-                    box.size = new Vector3(3, 3, wagonLength + 0.5f);
                     if (previous != null) previous.wagon = w;
                     previous = w;
                 }
@@ -177,6 +172,11 @@ namespace Example {
             w.brakeParticles = new ParticleSystem[0];
             w.materials = seats > 0 ? colours : new Material[0];
             if (w is Car car) car.userControl = false;
+            var tap = Build.obj("Tap", go.transform, typeof(WagonInteract));
+            tap.layer = LayerMask.NameToLayer("Interactable");
+            var box = tap.add<BoxCollider>();
+            box.center = new Vector3(0, 0.75f, wagonLength / 2);
+            box.size = new Vector3(3, 3, wagonLength + 0.5f);
             return w;
         }
 

@@ -88,7 +88,7 @@ public class GameCanvas : MonoBehaviour {
 	}
 
 	public void showGameOver(bool timeUp) {
-		gameOverText.text = timeUp ? "Time's up!" : "Crash!";
+		gameOverText.text = (timeUp ? "game over time up" : "game over crash").localized();
 		showEnd(gameOverPanel);
 	}
 
@@ -123,7 +123,7 @@ public class GameCanvas : MonoBehaviour {
 	}
 
 	private void updateIntro() {
-		introText.text = levelName + "\n" + passengerTarget + " passengers in " + timeLimit + " s";
+		introText.text = levelName + "\n" + string.Format("level intro goal".localized(), passengerTarget, timeLimit);
 	}
 
 	private static void show(Text text, string value, bool animated) {

@@ -97,7 +97,7 @@ public class LevelFileTests : GameTest {
         Assert.Equal(1, train.wagons.Sum(w => w.passengers));
 
         EngineHost.click("Win");
-        Assert.True(level.properties.completedByAuthor);
+        Assert.Contains("\"completedByAuthor\": true", File.ReadAllText(IO.getPathForFilename("Mine")));
         EngineHost.click("Retry");
         Assert.Contains("TimeLeft: 60", EngineHost.texts());
         Assert.Null(GameObject.Find("Win panel"));

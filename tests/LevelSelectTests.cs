@@ -37,9 +37,10 @@ public class LevelSelectTests : GameTest {
         int opened = 0;
         level(1).onOpen.AddListener(b => opened++);
         EngineHost.click("Level1");
-        level(1).setSelected(true);
         var audio = level(1).GetComponent<AudioSource>();
         Assert.Equal((1, "open", true, true), (opened, audio.clip.name, audio.isPlaying, shown("EnterButton")));
+        level(1).setSelected(true);
+        Assert.Equal(1, opened);
         level(2).setData(null);
         Assert.Equal("???", label(2, "levelName"));
         EngineHost.click("EnterButton");

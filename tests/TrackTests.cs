@@ -86,7 +86,11 @@ public class TrackTests : GameTest {
         rival.passengers = 2;
         rival.updateType(1);
         EngineHost.click("Train");
-        EngineHost.seconds(10);
+        Vector3 rest = Camera.main.transform.localPosition;
+        for (int i = 0; i < 600 && site == null; i++) EngineHost.step();
+        EngineHost.step();
+        Assert.NotEqual(rest, Camera.main.transform.localPosition); // the camera shakes
+        EngineHost.seconds(3);
         Assert.NotNull(site);
         Assert.Null(GameObject.Find("Rival").GetComponentInChildren<Train>());
         Assert.Equal(2 + 2, GameObject.Find("Rival").GetComponentsInChildren<Person>().Length); // its riders and one throwout a wagon

@@ -6,9 +6,11 @@ namespace LevelEditor {
 /// </summary>
 public class AutoSave : MonoBehaviour {
 	private CustomLevel level;
+	private bool savedCompletion;
 
 	public void setLevel(CustomLevel level) {
 		this.level = level;
+		savedCompletion = level.properties.completedByAuthor;
 	}
 
 	/// <summary>
@@ -20,8 +22,10 @@ public class AutoSave : MonoBehaviour {
 	}
 
 	void Update() {
-		if (level != null && level.properties.changed) {
+		// A win in test play marks the level completed by its author, which is kept too.
+		if (level != null && (level.properties.changed || level.properties.completedByAuthor != savedCompletion)) {
 			IO.saveLevel(IO.getPathForFilename(level.properties.name), level);
+			savedCompletion = level.properties.completedByAuthor;
 		}
 	}
 }

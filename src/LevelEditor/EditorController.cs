@@ -143,10 +143,6 @@ public class EditorController : MonoBehaviour {
 
     }
 
-    void OnDestroy() {
-        Wagon.crashParent = null;
-    }
-
     void setupCallbacks() {
         editorUI.getCustomLevelFunction = () => {return level;};
         input.getCustomLevelFunction = () => {return level;};

@@ -30,6 +30,7 @@ namespace UnityEngine {
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays) {
             if (p == _parent) return;
+            if (!p) p = null;
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
             GameObject oldRoot = root.gameObject;
             if (_parent != null) _parent.children.Remove(this);

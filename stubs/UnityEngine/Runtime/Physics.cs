@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's physics on box colliders (headless engine stand-in): raycasts and
-// overlap tests against oriented boxes, trigger enter events; no simulation.
+// overlap tests against oriented boxes, trigger enter events (one of the two a trigger); no simulation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -142,7 +142,7 @@ namespace UnityEngine {
             for (int i = 0; i < all.Length; i++) {
                 for (int j = i + 1; j < all.Length; j++) {
                     Collider a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject || !overlap(boxOf(a), boxOf(b))) continue;
+                    if (a.gameObject == b.gameObject || (!a.isTrigger && !b.isTrigger) || !overlap(boxOf(a), boxOf(b))) continue;
                     var key = (Math.Min(a.GetInstanceID(), b.GetInstanceID()), Math.Max(a.GetInstanceID(), b.GetInstanceID()));
                     now.Add(key);
                     if (touching.Contains(key)) continue;
