@@ -15,6 +15,7 @@ public abstract class GameTest : IDisposable {
         EngineHost.output = null;
         // IO keeps the first Steam folder's levels folder; each test has its own.
         typeof(LevelEditor.IO).GetField("_folderPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        Wagon.crashParent = null; // a new process starts without the editor's crash container
         Example.Game.setup();
     }
 
