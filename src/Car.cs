@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A car on a road: it runs as a train does, but does not answer taps; at the road's end it
 /// starts again from the road's other end.

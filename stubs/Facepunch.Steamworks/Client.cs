@@ -8,16 +8,12 @@ using System.Linq;
 
 namespace Facepunch.Steamworks {
     public class Client : IDisposable {
-        public static Client Instance { get; private set; }
-        public uint AppId { get; private set; }
         public RemoteStorage RemoteStorage { get; private set; }
         public Achievements Achievements { get; private set; }
         public Stats Stats { get; private set; }
         public DirectoryInfo InstallFolder { get; private set; }
-        public bool IsValid { get { return RemoteStorage != null; } }
 
         public Client(uint appId) {
-            AppId = appId;
             string root = Environment.GetEnvironmentVariable("STEAM_STANDIN_DIR");
             if (string.IsNullOrEmpty(root)) {
                 root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".steam-standin", appId.ToString());
@@ -27,12 +23,9 @@ namespace Facepunch.Steamworks {
             Achievements = new Achievements(Path.Combine(folder.FullName, "achievements.txt"));
             Stats = new Stats(Path.Combine(folder.FullName, "stats.txt"));
             InstallFolder = folder.CreateSubdirectory("install");
-            Instance = this;
         }
 
-        public void Dispose() {
-            if (Instance == this) Instance = null;
-        }
+        public void Dispose() { }
     }
 
     public class RemoteStorage {
@@ -78,6 +71,5 @@ namespace Facepunch.Steamworks {
             return true;
         }
         public bool Add(string name, int amount = 1) { return Set(name, GetInt(name) + amount); }
-        public bool StoreStats() { return true; }
     }
 }

@@ -23,9 +23,8 @@ namespace UnityEngine {
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObjectRaw.GetComponentsInParent<T>(includeInactive); }
         public void SendMessage(string methodName, object value = null) { gameObjectRaw.SendMessage(methodName, value); }
 
-        /// Engine hooks: a component of the stand-in that acts when it becomes live, or per frame.
+        /// Engine hooks: a component of the stand-in that acts when it becomes live, or is copied.
         internal virtual void engineAwake() { }
-        internal virtual void engineUpdate() { }
         internal virtual void copyExtra(Component copy, Dictionary<Object, Object> map) { }
     }
 

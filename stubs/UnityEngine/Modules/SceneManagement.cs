@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement and UnityEngine.Video (headless engine stand-in):
 // scenes are built in code by the builders the host registers; videos end when the host says.
-using System;
 
 namespace UnityEngine.SceneManagement {
     public struct Scene {

@@ -25,7 +25,7 @@ namespace UnityEngine {
 
     public class Texture2D : Texture {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        /// Reads the size from PNG bytes (IHDR chunk); keeps the bytes for EncodeToPNG.
+        /// Reads the size from PNG bytes (IHDR chunk).
         public bool LoadImage(byte[] data) {
             if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
             width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];

@@ -1,7 +1,6 @@
 // Stand-ins for UnityEngine's static services: Time, Debug, Screen, Application, SystemInfo,
 // Cursor, LayerMask (headless engine stand-in).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
