@@ -97,11 +97,7 @@ namespace Example {
         }
 
         /// A track piece (points, connectors, rails) along the line, under the piece.
-        static GameObject rails(GameObject piece, string name, params Vector3[] line) {
-            var go = LevelScene.piece(name, line);
-            go.transform.SetParent(piece.transform, false);
-            return go;
-        }
+        static GameObject rails(GameObject piece, string name, params Vector3[] line) { return LevelScene.piece(name, piece.transform, line); }
 
         static GameObject particles(string name) {
             return EngineHost.prefab(name, go => {

@@ -97,7 +97,7 @@ namespace Example {
         /// end points set in a little from the connectors at the edges, and a static rail mesh.
         /// </summary>
         public static GameObject piece(string name, params Vector3[] line) { return EngineHost.prefab(name, go => addTrack(go, line)); }
-        static GameObject piece(string name, Transform parent, params Vector3[] line) {
+        public static GameObject piece(string name, Transform parent, params Vector3[] line) {
             var go = Build.obj(name, parent);
             addTrack(go, line);
             return go;
