@@ -9,8 +9,7 @@ namespace Example {
     public static class Game {
         public static void setup() {
             EngineHost.registerResource("Data", dataPrefab());
-            string worlds = File.ReadAllText(Path.Combine(EngineHost.resourcesFolder, "worlds.json"));
-            foreach (JToken world in JObject.Parse(worlds)["worlds"]) {
+            foreach (JToken world in worlds()) {
                 EngineHost.registerResource((string)world["musicName"], Build.clip((string)world["musicName"], 60));
                 EngineHost.registerResource((string)world["ambienceName"], Build.clip((string)world["ambienceName"], 60));
                 EngineHost.registerResource((string)world["hatsName"], hatTheme((string)world["hatsName"]));
@@ -21,6 +20,9 @@ namespace Example {
             LevelScene.register();
             EditorScene.register();
         }
+
+        /// The worlds listed in Resources/worlds.json.
+        public static JToken worlds() { return JObject.Parse(File.ReadAllText(Path.Combine(EngineHost.resourcesFolder, "worlds.json")))["worlds"]; }
 
         /// The game starts at the wait screen.
         public static void start() { EngineHost.loadScene("Wait"); }

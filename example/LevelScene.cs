@@ -2,7 +2,6 @@
 // hold them: the level controller with its HUD, the camera under its rig, a closed track of track
 // pieces with one switch, two trains, a car on a road crossing the switch's other branch, and two
 // stations: one sends out red passengers (type 0) and takes in blue (1), the other the reverse.
-using System.IO;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -35,8 +34,7 @@ namespace Example {
             var station = EngineHost.prefab("Station", go => go.add<Station>().with("personPrefab", person).initialPassengers = 4);
             var car = EngineHost.prefab("Car", go => wagon(go.transform, "Car body", typeof(Car), 0, person, explosion));
 
-            string worlds = File.ReadAllText(Path.Combine(EngineHost.resourcesFolder, "worlds.json"));
-            foreach (JToken world in JObject.Parse(worlds)["worlds"]) {
+            foreach (JToken world in Game.worlds()) {
                 int number = 1;
                 foreach (JToken level in world["levels"]) {
                     var id = new LevelId(new WorldId((int)world["id"]), number++);
