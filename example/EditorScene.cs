@@ -1,5 +1,6 @@
 // Host code: the "Level editor" scene, its Pieces (prefabs built in code, registered through
-// Resources under "Pieces/") and its two themes (under "Bundles/").
+// Resources under "Pieces/") and its two themes (under "Bundles/", unlocked by the grasslands and
+// winter chests).
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +11,7 @@ namespace Example {
         static PieceBundle[] bundles;
 
         public static void register() {
-            bundles = new[] { bundle("classic"), bundle("winter") };
+            bundles = new[] { bundle("classic", WorldId.grasslandsWorld), bundle("winter", WorldId.winterWorld) };
             var straight = new[] { new Vector3(0, 0, -2), Vector3.zero, new Vector3(0, 0, 2) };
             piece("track", PieceType.track, solid("Straight track", new Vector3(1, 0.2f, 4), go => {
                 rails(go, "Rails", straight);
@@ -44,12 +45,16 @@ namespace Example {
             Func<GameObject> car = () => EngineHost.prefab("Car", go => pick(LevelScene.wagon(go.transform, "Car body", typeof(Car), 0, person, explosion)));
             piece("train", PieceType.train, train(), substitute: model(train()));
             piece("car", PieceType.car, car(), substitute: model(car()));
+            bundles[0].pieces = Array.FindAll(Pieces.pieces, p => p.type != PieceType.decoration);
+            bundles[1].pieces = Array.FindAll(Pieces.pieces, p => p.type == PieceType.decoration);
             EngineHost.registerScene("Level editor", build);
         }
 
-        static PieceBundle bundle(string id) {
+        /// A theme, unlocked by the world's chest.
+        static PieceBundle bundle(string id, WorldId world) {
             var b = ScriptableObject.CreateInstance<PieceBundle>();
             b.name = b.id = id;
+            b.world = world;
             b.sprite = Build.sprite(id);
             b.selectedIslandSprite = Build.sprite(id + " selected");
             b.deselectedIslandSprite = Build.sprite(id + " deselected");
@@ -65,6 +70,7 @@ namespace Example {
             p.type = type;
             p.prefab = prefab;
             p.symmetrical = symmetrical;
+            p.picture = new Texture2D(1, 1) { name = name };
             EngineHost.registerResource("Pieces/" + name, p);
         }
 

@@ -1,4 +1,7 @@
 // Host code: the "Level select" scene, built as the scene holds it.
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -26,14 +29,12 @@ namespace Example {
                     .with("button", build.GetComponent<Button>()).with("lockedIcon", Build.sprite("locked")).with("unlockedIcon", Build.sprite("build"));
                 var buttons = Build.ui("LevelSelectButtons", canvas).add<LevelSelectButtons>()
                     .with("settingsButton", settings(canvas, changeScene).gameObject.add<Pop>()).with("buildButton", build.gameObject.add<Pop>())
-                    .with("worldCompleteScreen", complete).with("freeGiftScreen", Build.ui("FreeGiftScreen", canvas));
+                    .with("worldCompleteScreen", complete).with("freeGiftScreen", hidden(Build.ui("FreeGiftScreen", canvas)));
                 foreach (string pop in new[] { "backButton", "depotButton", "logo", "coins" }) buttons.with(pop, Build.ui(pop, canvas).add<Pop>());
                 buttons.with("worldButton", Build.button("WorldButton", canvas, changeScene, "goToWorld").gameObject.add<Pop>());
-                controller.with("levelButtonPrefab", levelButton()).with("levelButtonParent", Build.ui("Levels", canvas).transform)
-                    .with("buttons", buttons).with("buildButton", build).with("changeScene", changeScene);
-                piecesUnlocked(canvas);
-                chest(new Vector3(0, 0, 10));
-                trophies();
+                controller.with("piecesUnlockedScreen", piecesUnlocked(canvas)).with("buttons", buttons).with("buildButton", build)
+                    .with("changeScene", changeScene).with("trophies", trophies(out Material[] materials));
+                islands(materials);
                 creatures();
             });
         }
@@ -56,50 +57,67 @@ namespace Example {
             return Build.button("SettingsButton", canvas, popup, "toggle");
         }
 
-        /// The level button prefab the controller makes one of per level.
-        static LevelButton levelButton() {
-            LevelButton button = null;
-            EngineHost.prefab("LevelButton", go => {
-                Transform t = go.AddComponent<RectTransform>();
-                var hatImage = Build.image("Hat", t);
-                var hat = hatImage.gameObject.add<LevelButtonHat>().with("audioSource", hatImage.gameObject.add<AudioSource>())
-                    .with("image", hatImage).with("pop", hatImage.gameObject.add<Pop>()).with("button", hatImage.gameObject.add<Button>());
-                var enter = Build.button("EnterButton", t).gameObject.add<LevelEnterButton>();
-                enter.button = enter.GetComponent<Button>();
-                var stats = Build.ui("Stats", t);
-                var finger = Build.ui("Finger", t);
-                finger.add<Fade>();
-                finger.SetActive(false);
-                button = go.add<LevelButton>().with("hatButton", hat).with("enterButton", enter).with("levelName", Build.text("LevelName", t))
-                    .with("hatImage", hatImage).with("passengerLabel", Build.text("Passengers", stats.transform)).with("timeLabel", Build.text("Time", stats.transform))
-                    .with("statsPanel", stats).with("backImage", Build.image("Back", t)).with("hardModeButton", Build.ui("HardMode", t))
-                    .with("hatTheme", Resources.Load<HatTheme>("Hats/tutorial")).with("hatUnavailable", Build.sprite("hat unavailable"))
-                    .with("hatAvailable", Build.sprite("hat available")).with("audioSource", go.add<AudioSource>()).with("openSound", Build.clip("open"))
-                    .with("closeSound", Build.clip("close")).with("animateInSound", Build.clip("animate in")).with("finger", finger.GetComponent<Fade>())
-                    .with("arrows", Build.ui("Arrows", t).add<IndicatorArrows>());
-                button.onOpen = new LevelButtonEvent();
-                button.onEnter = new LevelButtonEvent();
-                button.onHatUpgrade = new LevelButtonEvent();
-                EngineHost.wire(enter.button.onClick, button, "selectLevel");
-            });
-            return button;
+        static GameObject hidden(GameObject go) {
+            go.SetActive(false);
+            return go;
         }
 
-        static void piecesUnlocked(Transform canvas) {
+        /// One island per world, apart on the map: a button per level, the world's trophy, and a
+        /// chest on every world whose unlock the save keeps (not the tutorial, the moon, or a
+        /// sub-world, which follows its portal).
+        static void islands(Material[] materials) {
+            foreach (JToken world in Game.worlds()) {
+                var island = Build.obj("Island" + world["id"]).add<CampaignWorld>();
+                island.world = new WorldId((int)world["id"]);
+                island.transform.position = new Vector3(island.world.id * 30, 0, 0);
+                var theme = Resources.Load<HatTheme>((string)world["hatsName"]);
+                for (int level = 1; level <= world["levels"].Count(); level++) levelButton("Level" + new LevelId(island.world, level), island.transform, theme);
+                var trophy = Build.obj("WorldTrophy" + island.world.id, island.transform, typeof(MeshRenderer)).add<WorldTrophy>().with("world", island.world);
+                foreach (Material m in materials) trophy.with(m.name, m);
+                if (island.world != WorldId.tutorialWorld && island.world != WorldId.moonWorld && WorldId.parentWorldId(island.world) == null) chest(island);
+            }
+        }
+
+        /// A level button, with its world's hats.
+        static void levelButton(string name, Transform island, HatTheme theme) {
+            Transform t = Build.ui(name, island).transform;
+            var hatImage = Build.image("Hat", t);
+            var hat = hatImage.gameObject.add<LevelButtonHat>().with("audioSource", hatImage.gameObject.add<AudioSource>())
+                .with("image", hatImage).with("pop", hatImage.gameObject.add<Pop>()).with("button", hatImage.gameObject.add<Button>());
+            var enter = Build.button("EnterButton", t).gameObject.add<LevelEnterButton>();
+            enter.button = enter.GetComponent<Button>();
+            var stats = Build.ui("Stats", t);
+            var finger = hidden(Build.ui("Finger", t));
+            var button = t.gameObject.add<LevelButton>().with("hatButton", hat).with("enterButton", enter).with("levelName", Build.text("LevelName", t))
+                .with("hatImage", hatImage).with("passengerLabel", Build.text("Passengers", stats.transform)).with("timeLabel", Build.text("Time", stats.transform))
+                .with("statsPanel", stats).with("backImage", Build.image("Back", t)).with("hardModeButton", Build.ui("HardMode", t))
+                .with("hatTheme", theme).with("hatUnavailable", Build.sprite("hat unavailable"))
+                .with("hatAvailable", Build.sprite("hat available")).with("audioSource", t.gameObject.add<AudioSource>()).with("openSound", Build.clip("open"))
+                .with("closeSound", Build.clip("close")).with("animateInSound", Build.clip("animate in")).with("finger", finger.add<Fade>())
+                .with("arrows", Build.ui("Arrows", t).add<IndicatorArrows>());
+            button.onOpen = new LevelButtonEvent();
+            button.onEnter = new LevelButtonEvent();
+            button.onHatUpgrade = new LevelButtonEvent();
+            EngineHost.wire(enter.button.onClick, button, "selectLevel");
+        }
+
+        /// Hidden until a chest unlocks a piece bundle; its button closes it.
+        static LevelSelectPiecesUnlockedScreen piecesUnlocked(Transform canvas) {
             var screen = Build.ui("PiecesUnlockedScreen", canvas).add<LevelSelectPiecesUnlockedScreen>();
             screen.with("titleLabel", Build.text("PiecesTitle", screen.transform)).with("subtitleLabel", Build.text("PiecesSubtitle", screen.transform));
             for (int i = 1; i <= 3; i++) {
                 var container = Build.ui("Container" + i, screen.transform).add<Pop>();
                 screen.with("container" + i, container).with("image" + i, Build.ui("Image" + i, container.transform).add<RawImage>());
             }
+            Build.button("PiecesClose", screen.transform, screen.gameObject, "SetActive", false);
+            hidden(screen.gameObject);
+            return screen;
         }
 
-        /// A chest on the winter world's island, in front of the camera.
-        static void chest(Vector3 position) {
-            var island = Build.obj("WinterIsland").add<CampaignWorld>();
-            island.world = WorldId.winterWorld;
-            island.transform.position = position;
-            var chest = Build.obj("Chest", island.transform, typeof(BoxCollider), typeof(AudioSource)).add<LevelSelectChest>();
+        /// A chest on the island, in front of the camera when the rig is over the island.
+        static void chest(CampaignWorld island) {
+            var chest = Build.obj("Chest" + island.world.id, island.transform, typeof(BoxCollider), typeof(AudioSource)).add<LevelSelectChest>();
+            chest.transform.localPosition = new Vector3(0, 0, 10);
             var closed = Build.obj("ClosedChest", chest.transform, typeof(MeshRenderer));
             closed.GetComponent<MeshRenderer>().sharedMaterial = Build.material("chest");
             var shake = closed.add<LevelSelectChestShake>();
@@ -112,19 +130,17 @@ namespace Example {
             chest.GetComponent<AudioSource>().playOnAwake = false;
         }
 
-        static void trophies() {
+        /// The five trophies of the rocket world's worlds; the materials are shared with every world's trophy.
+        static LevelSelectTrophies trophies(out Material[] materials) {
             var trophies = Build.obj("LevelSelectTrophies").add<LevelSelectTrophies>();
-            var world = Build.obj("WorldTrophy", null, typeof(MeshRenderer)).add<WorldTrophy>().with("world", WorldId.tutorialWorld);
-            foreach (string m in new[] { "gold", "silver", "bronze", "empty" }) {
-                Material material = Build.material(m);
-                trophies.with(m == "empty" ? "notCompletedMaterial" : m + "Material", material);
-                world.with(m, material);
-            }
+            materials = Array.ConvertAll(new[] { "gold", "silver", "bronze", "empty" }, Build.material);
+            foreach (Material m in materials) trophies.with(m.name == "empty" ? "notCompletedMaterial" : m.name + "Material", m);
             foreach (string name in new[] { "rainbowRailTrophy", "skyscraberTrophy", "treeTrophy", "siloTrophy", "harvestTrophy" }) {
                 var trophy = Build.obj(name, trophies.transform, typeof(MeshRenderer)).add<FastSpin>();
                 Build.obj(name + " shine", trophy.transform).SetActive(false);
                 trophies.with(name, trophy);
             }
+            return trophies;
         }
 
         static void creatures() {

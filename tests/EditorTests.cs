@@ -9,8 +9,9 @@ public class EditorTests : GameTest {
     CustomLevel level { get { return editor.level; } }
 
     public EditorTests() {
-        EngineHost.loadScene("Level editor");
+        openGrasslandsChest();
         data.unlockPieceBundle(Resources.Load<PieceBundle>("Bundles/winter"));
+        EngineHost.click("BuildButton");
         EngineHost.frames(2);
         editor = Object.FindObjectOfType<EditorController>();
     }
@@ -141,9 +142,7 @@ public class EditorTests : GameTest {
         click(1.2f, 1.2f);
         Assert.Equal("demolish", audio.clip.name);
 
-        EngineHost.click("classicTheme");
         EngineHost.click("winterTheme");
-        Assert.True(EngineHost.find("Locked").activeSelf);
         Assert.Equal("winter", level.theme.id);
         Assert.Equal("winter selected", find<Image>("winterTheme").sprite.name);
         Assert.Equal("classic deselected", find<Image>("classicTheme").sprite.name);

@@ -32,6 +32,13 @@ public abstract class GameTest : IDisposable {
         EngineHost.frames(frames);
     }
 
+    /// Opens the grasslands chest, the first a new player can open: it unlocks the editor.
+    protected void openGrasslandsChest() {
+        loadAndRun("Level select");
+        EngineHost.click("Chest4");
+        EngineHost.seconds(3.6f);
+    }
+
     public void Dispose() {
         EngineHost.reset();
         if (Directory.Exists(steamFolder)) Directory.Delete(steamFolder, true);

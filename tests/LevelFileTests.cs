@@ -17,8 +17,9 @@ public class LevelFileTests : GameTest {
     }
 
     public LevelFileTests() {
-        EngineHost.loadScene("Level editor");
+        openGrasslandsChest();
         data.unlockPieceBundle(Resources.Load<PieceBundle>("Bundles/winter"));
+        EngineHost.click("BuildButton");
         EngineHost.frames(2);
     }
 

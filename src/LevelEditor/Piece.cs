@@ -7,5 +7,6 @@ public class Piece : ScriptableObject {
 	public GameObject editorSubstitute;
 	public bool snap = true;
 	public bool symmetrical;
+	public Texture2D picture;
 }
 }

@@ -7,5 +7,8 @@ public class PieceBundle : ScriptableObject {
 	public Sprite selectedIslandSprite;
 	public Sprite deselectedIslandSprite;
 	public AudioClip music;
+	/// The world whose chest unlocks this bundle, and the pieces it adds.
+	public WorldId world;
+	public Piece[] pieces;
 }
 }
