@@ -168,6 +168,36 @@ public class EditorTests : GameTest {
     }
 
     [Fact]
+    public void stationEditIsSavedByItself() {
+        place("station", 1.2f, 1.2f);
+        EngineHost.call("LevelEditorUI", "deselectPiece");
+        click(1.2f, 1.2f);
+        EngineHost.click("StationColour3");
+        restart();
+        loadAndRun("Level editor");
+        editor = Object.FindObjectOfType<EditorController>();
+        Assert.Equal(2, level.placedPieces.Single().stationProperties.type);
+    }
+
+    [Fact]
+    public void fieldsThatAreNotNumbersKeepTheLevelsValues() {
+        find<InputField>("Time limit").onEndEdit.Invoke("4O");
+        find<InputField>("Passenger target").onEndEdit.Invoke("");
+        Assert.Equal((120, 20), (level.properties.timeLimit, level.properties.passengerTarget));
+    }
+
+    [Fact]
+    public void flipWorksAfterDeleteMode() {
+        pick("switch");
+        EngineHost.click("Delete");
+        EngineHost.click("Delete");
+        EngineHost.keys(KeyCode.F);
+        EngineHost.step();
+        click(1.2f, 1.2f);
+        Assert.True(level.placedPieces.Single().flipped);
+    }
+
+    [Fact]
     public void gridSnapAndFlips() {
         Assert.Equal(new Vector3(1, 0, -0.5f), new Vector3(1.3f, 2, -0.2f).snapVectorToGrid());
         Assert.Equal(new Vector3(-2, 1, 1), new Vector3(2, 1, 1).setFlip(true).setFlip(true));

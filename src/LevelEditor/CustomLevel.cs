@@ -42,6 +42,7 @@ public class CustomLevel {
 		pieceObject.transform.eulerAngles = pieceObject.transform.eulerAngles.set(y: instance.rotation);
 		pieceObject.transform.localScale = pieceObject.transform.localScale.setFlip(instance.flipped);
 		instance.gameObject = pieceObject;
+		instance.level = this;
 		// Shows the station's properties on its new object.
 		instance.stationProperties = instance.stationProperties;
 		placedPieces.Add(instance);

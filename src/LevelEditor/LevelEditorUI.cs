@@ -68,7 +68,6 @@ public class LevelEditorUI : MonoBehaviour {
 	}
 
 	public void deleteButtonPressed() {
-		selectedPiece = null;
 		onDeleteSelected?.Invoke();
 	}
 
@@ -104,13 +103,17 @@ public class LevelEditorUI : MonoBehaviour {
 	}
 
 	public void setTimeLimit(string seconds) {
-		int.TryParse(seconds, out level.properties.timeLimit);
-		level.properties.changed = true;
+		if (int.TryParse(seconds, out int value)) {
+			level.properties.timeLimit = value;
+			level.properties.changed = true;
+		}
 	}
 
 	public void setPassengerTarget(string count) {
-		int.TryParse(count, out level.properties.passengerTarget);
-		level.properties.changed = true;
+		if (int.TryParse(count, out int value)) {
+			level.properties.passengerTarget = value;
+			level.properties.changed = true;
+		}
 	}
 
 	public void selectTheme(PieceBundle theme) {

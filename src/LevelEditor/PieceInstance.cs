@@ -7,6 +7,7 @@ public class PieceInstance {
 	public float rotation;
 	public bool flipped;
 	public GameObject gameObject;
+	public CustomLevel level;
 	public WagonProperties wagonProperties = new WagonProperties();
 	StationProperties _stationProperties = new StationProperties();
 
@@ -15,12 +16,16 @@ public class PieceInstance {
 	}
 
 	/// <summary>
-	/// Setting the properties also shows them on the station of the piece's editor object.
+	/// Setting the properties also shows them on the station of the piece's editor object and
+	/// marks its level changed.
 	/// </summary>
 	public StationProperties stationProperties {
 		get { return _stationProperties; }
 		set {
 			_stationProperties = value;
+			if (level != null) {
+				level.properties.changed = true;
+			}
 			Station station = gameObject != null ? gameObject.GetComponent<Station>() : null;
 			if (station != null) {
 				station.type = value.type;
