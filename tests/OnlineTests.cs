@@ -89,6 +89,29 @@ public class OnlineTests : GameTest, IDisposable {
     }
 
     [Fact]
+    public void aNewListSelectsItsFirstLevelForPlay() {
+        open();
+        EngineHost.call("World", "searchFieldEdited", "gam");
+        EngineHost.frames(3);
+        Assert.Equal("Gamma Yard", text("DetailName"));
+        press("Play");
+        EngineHost.frames(5);
+        Assert.Equal("gamma", EditorController.onlineLevelId);
+    }
+
+    [Fact]
+    public void aSortStopsThePageLoadingAndListsOnlyTheNewOrder() {
+        open(pageSize: 1);
+        EngineHost.call("ListPanel", "scroll", "0");
+        // Page 2 is in, page 3 loading.
+        Assert.Equal(2, names().Length);
+        Assert.NotNull(find("LoadingSpinner"));
+        EngineHost.click("NameHeader");
+        EngineHost.frames(5);
+        Assert.Equal(new[] { "Alpha Loop", "Beta Junction", "Gamma Yard" }, names());
+    }
+
+    [Fact]
     public void detailsShowTheSelectedLevelAndItsThumbnail() {
         open();
         Assert.Equal(string.Format("online author name".localized(), "ann"), text("DetailAuthor"));

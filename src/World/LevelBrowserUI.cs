@@ -153,6 +153,9 @@ internal class LevelBrowserUI : MonoBehaviour {
             request = new Server.GetLevelsRequest(searchQuery, sort, direction, Server.GetLevelsRequest.Filter.none);
         }
         yield return Server.server().sendRequest(request);
+        // Done before the scroll check below may start the next page's routine, which takes over both.
+        levelsCoroutine = null;
+        loadingLevelsSpinner.hide();
         if (request.failed) {
             serverErrorDialog.showError(canvasRoot, Server.RequestType.GetLevels, request.error);
         } else {
@@ -182,7 +185,7 @@ internal class LevelBrowserUI : MonoBehaviour {
                 }
                 
                 // If nothing is selected (usually on first load), select the first entry
-                if (!detailsPane.gameObject.activeInHierarchy) {
+                if (selectedEntry == null) {
                     levelEntryPressed(entry);
                 }
             }
@@ -193,11 +196,6 @@ internal class LevelBrowserUI : MonoBehaviour {
 
         // Change the hierarchy back to have the "transported" text on top
         loadingLevelsSpinner.transform.SetParent(levelList.transform);
-
-        // Cleared before hide so a further populate started by the scroll check above is not
-        // treated as still running; that populate also sets a new routine.
-        levelsCoroutine = null;
-        loadingLevelsSpinner.hide();
     }
 
     private void levelEntryPressed(LevelListEntryUI entry) {
