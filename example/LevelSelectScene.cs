@@ -45,10 +45,13 @@ namespace Example {
             Build.button("Cancel", reset.transform, reset, "cancel");
             reset.with("acceptButton", accept).with("acceptLabel", Build.text("AcceptLabel", accept.transform, "Reset"));
             reset.gameObject.SetActive(false);
-            var languages = Build.obj("LanguageScreen").add<LanguageScreen>()
-                .with("languages", new[] { SystemLanguage.English, SystemLanguage.German, SystemLanguage.French })
-                .with("flags", new[] { Build.sprite("flag English"), Build.sprite("flag German"), Build.sprite("flag French") });
-            popup.with("soundValue", Build.text("SoundValue", popup.transform)).with("languageFlag", Build.image("LanguageFlag", popup.transform))
+            var list = new[] { SystemLanguage.English, SystemLanguage.German };
+            var languages = Build.ui("LanguageScreen", canvas).add<LanguageScreen>().with("languages", list)
+                .with("flags", new[] { Build.sprite("flag English"), Build.sprite("flag German") }).with("changeScene", changeScene);
+            foreach (var l in list) Build.button(l.ToString(), languages.transform, languages, "chooseLanguage", l).GetComponent<Image>().sprite = languages.flagForLanguage(l);
+            languages.gameObject.SetActive(false);
+            var flag = Build.button("LanguageFlag", popup.transform, languages.gameObject, "SetActive", true).GetComponent<Image>();
+            popup.with("soundValue", Build.text("SoundValue", popup.transform)).with("languageFlag", flag)
                 .with("resetDataPopup", reset).with("changeScene", changeScene).with("languageScreen", languages);
             Build.button("SoundButton", popup.transform, popup, "updateSoundSetting");
             Build.button("ResetButton", popup.transform, popup, "showResetData");

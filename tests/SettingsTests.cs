@@ -59,11 +59,29 @@ public class SettingsTests : GameTest {
         Assert.Equal("Fallback", "no such key".localized("Fallback"));
         Assert.Equal("no such key", "no such key".localized());
 
-        data.setLanguage(SystemLanguage.German);
-        openSettings();
-        Assert.Equal(("flag German", "On"), (flag(), text("SoundValue")));
+        data.setLanguage(SystemLanguage.French);
         Assert.Equal("Locked", "world locked".localized("Locked"));
         Assert.Equal("world locked", "world locked".localized());
+    }
+
+    [Fact]
+    public void aFlagOfTheLanguageScreenReloadsTheSceneInItsLanguageAndIsKeptAfterARestart() {
+        openSettings();
+        EngineHost.click("LanguageFlag");
+        EngineHost.click("German");
+        EngineHost.frames(2);
+        Assert.Null(GameObject.Find("SettingsPopup"));
+        EngineHost.click("SettingsButton");
+        Assert.Equal(("flag German", "An"), (flag(), text("SoundValue")));
+
+        restart();
+        openSettings();
+        Assert.Equal(("flag German", "An"), (flag(), text("SoundValue")));
+        EngineHost.click("LanguageFlag");
+        EngineHost.click("English");
+        EngineHost.frames(2);
+        EngineHost.click("SettingsButton");
+        Assert.Equal(("flag English", "On"), (flag(), text("SoundValue")));
     }
 
     [Fact]
