@@ -25,6 +25,9 @@ public class CameraHandler : MonoBehaviour {
 	}
 
 	private void LateUpdate() {
+		// Sources made after Start follow the setting too. Here it only mutes, so a source another
+		// script mutes (the editor music in play mode) stays muted.
+		updateSoundSetting(true);
 		Transform rig = transform.parent;
 		if (target == null || rig == null || Time.time > followUntil) {
 			return;
@@ -37,9 +40,13 @@ public class CameraHandler : MonoBehaviour {
 	/// On plays everything, no music mutes the sources tagged Music, off mutes every source.
 	/// </summary>
 	public void updateSoundSetting() {
+		updateSoundSetting(false);
+	}
+
+	private void updateSoundSetting(bool muteOnly) {
 		Preferences.SoundSetting setting = Preferences.soundsEnabled;
 		foreach (AudioSource source in FindObjectsOfType<AudioSource>()) {
-			source.mute = setting == Preferences.SoundSetting.off || (setting == Preferences.SoundSetting.noMusic && source.CompareTag("Music"));
+			source.mute = (muteOnly && source.mute) || setting == Preferences.SoundSetting.off || (setting == Preferences.SoundSetting.noMusic && source.CompareTag("Music"));
 		}
 	}
 }

@@ -21,8 +21,13 @@ public class SteamHandler {
 		client.Achievements.Trigger("world_unlocked_" + world.id);
 	}
 
+	/// <summary>
+	/// There are achievements for one to three stars only; not completed raises none.
+	/// </summary>
 	public void setAchievementForWorld(WorldId world, Rating rating) {
-		client.Achievements.Trigger("world_" + world.id + "_rating_" + (int)rating);
+		if (rating != Rating.notCompleted) {
+			client.Achievements.Trigger("world_" + world.id + "_rating_" + (int)rating);
+		}
 	}
 
 	public void setAchievementForLevel(LevelId level) {

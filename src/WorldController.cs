@@ -61,14 +61,16 @@ public class WorldController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Not completed until every level of the world has a rating, then the lowest of them; stored
-	/// through Data.setRatingForWorld when save is set.
+	/// Not completed until every level of the world has a rating, then the lowest of them; a portal
+	/// world and its sub-worlds count their levels together. Stored through Data.setRatingForWorld
+	/// when save is set.
 	/// </summary>
 	public Rating calculateRatingForWorld(WorldId worldId, bool save) {
-		WorldData world = worldDataForId(worldId);
+		WorldId portal = WorldId.parentWorldId(worldId) ?? worldId;
+		List<LevelInfo> worldLevels = levels.FindAll(l => (WorldId.parentWorldId(l.levelId.world) ?? l.levelId.world) == portal);
 		Rating rating = Rating.notCompleted;
-		if (world != null && world.levels.Length > 0) {
-			rating = world.levels.Min(level => Data.data().getRating(level.levelId));
+		if (worldLevels.Count > 0) {
+			rating = worldLevels.Min(level => Data.data().getRating(level.levelId));
 		}
 		if (save) {
 			Data.data().setRatingForWorld(worldId, rating);

@@ -29,6 +29,20 @@ public class SettingsTests : GameTest {
     }
 
     [Fact]
+    public void theSoundSettingHoldsForSourcesMadeAfterTheSceneStarts() {
+        openSettings();
+        EngineHost.click("SoundButton");
+        EngineHost.click("SoundButton");
+        loadAndRun("Level select");
+        Assert.True(muted("Level1"));
+        Preferences.soundsEnabled = Preferences.SoundSetting.noMusic;
+        loadAndRun("Level editor");
+        EngineHost.click("Play");
+        EngineHost.frames(2);
+        Assert.Equal((true, false, true), (muted("Music"), muted("Ambience"), muted("Editor music")));
+    }
+
+    [Fact]
     public void resetDataAcceptsOnlyAfterItsCountdownAndCancelKeepsTheData() {
         LevelId level = data.worldController.levels[0].levelId;
         openSettings();

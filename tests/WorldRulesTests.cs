@@ -49,4 +49,33 @@ public class WorldRulesTests : GameTest {
         Assert.Equal("Frozen Lake", worlds.levelForId(new LevelId(WorldId.winterWorld, 2)).levelName);
         Assert.Null(worlds.worldIdForLevel(new LevelId(WorldId.winterWorld, 4)));
     }
+
+    [Fact]
+    public void aPortalAndItsSubWorldsAreRatedOverAllTheirLevelsTogether() {
+        WorldController worlds = data.worldController;
+        data.setRating(new LevelId(WorldId.medievalForestWorld, 1), Rating.threeStars);
+        data.setRating(new LevelId(WorldId.medievalForestWorld, 2), Rating.threeStars);
+        Assert.Equal(Rating.notCompleted, worlds.calculateRatingForWorld(WorldId.medievalForestWorld, true));
+        foreach (WorldId w in new[] { WorldId.medievalPortalWorld, WorldId.medievalCastleWorld, WorldId.medievalDragonWorld }) {
+            foreach (Level level in worlds.worldDataForId(w).levels) data.setRating(level.levelId, Rating.twoStars);
+        }
+        Assert.Equal(Rating.twoStars, worlds.calculateRatingForWorld(WorldId.medievalForestWorld, true));
+        Assert.Equal(Rating.twoStars, worlds.calculateRatingForWorld(WorldId.medievalPortalWorld, false));
+        Assert.Equal(Rating.twoStars, data.ratingForWorld(WorldId.medievalDragonWorld));
+    }
+
+    [Fact]
+    public void aWinInAnUnfinishedWorldRaisesNoWorldAchievement() {
+        loadAndRun("world 0-1");
+        EngineHost.click("Win");
+        EngineHost.seconds(5);
+        EngineHost.click("Return");
+        EngineHost.seconds(3);
+        Assert.Equal("Level select", EngineHost.activeScene);
+        Assert.DoesNotContain("world_0_rating_0", data.steam.client.Achievements.Unlocked);
+        data.setRating(new LevelId(WorldId.tutorialWorld, 2), Rating.oneStar);
+        data.setRating(new LevelId(WorldId.tutorialWorld, 3), Rating.oneStar);
+        data.worldController.calculateRatingForWorld(WorldId.tutorialWorld, true);
+        Assert.Contains("world_0_rating_1", data.steam.client.Achievements.Unlocked);
+    }
 }
