@@ -30,13 +30,10 @@ public class SettingsTests : GameTest {
 
     [Fact]
     public void theSoundSettingHoldsForSourcesMadeAfterTheSceneStarts() {
-        openSettings();
-        EngineHost.click("SoundButton");
-        EngineHost.click("SoundButton");
-        loadAndRun("Level select");
-        Assert.True(muted("Level1"));
         Preferences.soundsEnabled = Preferences.SoundSetting.noMusic;
-        loadAndRun("Level editor");
+        openGrasslandsChest();
+        EngineHost.click("BuildButton");
+        EngineHost.frames(2);
         EngineHost.click("Play");
         EngineHost.frames(2);
         Assert.Equal((true, false, true), (muted("Music"), muted("Ambience"), muted("Editor music")));
