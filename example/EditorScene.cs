@@ -193,6 +193,7 @@ namespace Example {
                 .with("inputHandler", inputHandler).with("outlineUnderCursor", underCursor).with("cameraHandler", cameraHandler);
             Build.obj("Themes").add<Themes>().with("bundles", bundles);
             var music = Build.obj("Editor music", null, typeof(AudioSource)).add<EditorMusic>();
+            music.gameObject.tag = "Music";
             music.with("editor", editor).with("audioSource", music.GetComponent<AudioSource>()).musicClips = new[] { Build.clip("editor tune 1", 90), Build.clip("editor tune 2", 90) };
 
             var tips = Build.ui("Tips", canvas).add<EditorTipsOverlay>();

@@ -34,6 +34,7 @@ public class SettingsTests : GameTest {
         openGrasslandsChest();
         EngineHost.click("BuildButton");
         EngineHost.frames(2);
+        Assert.Equal((true, false), (muted("Editor music"), muted("Editor audio")));
         EngineHost.click("Play");
         EngineHost.frames(2);
         Assert.Equal((true, false, true), (muted("Music"), muted("Ambience"), muted("Editor music")));
