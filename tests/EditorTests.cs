@@ -84,10 +84,11 @@ public class EditorTests : GameTest {
     }
 
     [Fact]
-    public void trackPlacementRefusesATrackMeetingABlockTrackSnap() {
+    public void trackPlacementRefusesAnOverlappingTrackAndATrackMeetingABlockTrackSnap() {
         place("track", 0.2f, 0.2f);
-        level.placedPieces[0].gameObject.GetComponentInChildren<TrackConnector>().gameObject.AddComponent<BlockTrackSnap>();
         var tracks = Object.FindObjectOfType<TrackPlacement>();
+        Assert.False(tracks.canPlaceTrack(piece("track"), level.placedPieces[0].position, 180, false));
+        level.placedPieces[0].gameObject.GetComponentInChildren<TrackConnector>().gameObject.AddComponent<BlockTrackSnap>();
         Assert.False(tracks.canPlaceTrack(piece("track"), new Vector3(0, 0, -4), 0, false));
         Assert.True(tracks.canPlaceTrack(piece("track"), new Vector3(0, 0, 4), 0, false));
     }

@@ -270,9 +270,10 @@ public class EditorController : MonoBehaviour {
             music.playMusic(level.theme.music, true);
 
             // Objects tagged Music follow the sound preference; with none found, the method
-            // returns early and onPlayModeChange is not raised.
+            // returns early once onPlayModeChange is raised.
             var licensedSounds = GameObject.FindGameObjectsWithTag("Music");
             if (licensedSounds.Length == 0) {
+                onPlayModeChange?.Invoke(_inPlayMode);
                 return;
             }
             foreach (var l in licensedSounds) {

@@ -51,7 +51,7 @@ namespace LevelEditor
 
                 //Small hack here to get around rotation drifting in nested placement pieces.
                 //Stupid floats rounding being the cause of the issue. 
-                if(gObject.GetComponentInParent<StraightTrack>().transform.rotation.y % 180f != transform.rotation.y % 180f)
+                if(gObject.GetComponentInParent<StraightTrack>().transform.rotation.eulerAngles.y % 180f != transform.rotation.eulerAngles.y % 180f)
                 {
                     continue;
                 }
