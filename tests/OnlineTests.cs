@@ -91,6 +91,11 @@ public class OnlineTests : GameTest, IDisposable {
     [Fact]
     public void aNewListSelectsItsFirstLevelForPlay() {
         open();
+        // A search that finds nothing leaves nothing selected: no details, and Play does nothing.
+        EngineHost.call("World", "searchFieldEdited", "zzz");
+        EngineHost.frames(3);
+        Assert.Null(find("DetailName"));
+        press("Play");
         EngineHost.call("World", "searchFieldEdited", "gam");
         EngineHost.frames(3);
         Assert.Equal("Gamma Yard", text("DetailName"));
@@ -120,6 +125,7 @@ public class OnlineTests : GameTest, IDisposable {
         Assert.Equal("90S", text("DetailTimeLimit"));
         Assert.Equal("level editor not author completed".localized(), text("DetailAuthorCompletion"));
         Assert.Equal(Color.red, find("DetailAuthorCompletion").GetComponent<Text>().color);
+        Assert.Equal("author not completed", find("AuthorCompletionImage").GetComponent<Image>().sprite.name);
         Assert.Equal(new Vector2(256, 128), find("Thumbnail").GetComponent<Image>().sprite.rect.size);
         Assert.Null(find("ThumbnailSpinner"));
 
@@ -127,6 +133,9 @@ public class OnlineTests : GameTest, IDisposable {
         Assert.Equal("Alpha Loop", text("DetailName"));
         Assert.Equal("level editor author completed".localized(), text("DetailAuthorCompletion"));
         Assert.Equal(Color.green, find("DetailAuthorCompletion").GetComponent<Text>().color);
+        // Alpha has no thumbnail: the placeholder shows and the spinner goes.
+        Assert.Equal("thumbnail placeholder", find("Thumbnail").GetComponent<Image>().sprite.name);
+        Assert.Null(find("ThumbnailSpinner"));
     }
 
     [Fact]

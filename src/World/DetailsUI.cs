@@ -83,15 +83,20 @@ namespace World {
 				authorCompletionText.text = "level editor not author completed".localized();
 				authorCompletionText.color = authorNotCompletedTextColor;
 				authorCompletionImage.sprite = authorNotCompletedSprite;
-				authorCompletionImage.gameObject.SetActive(false);
+				authorCompletionImage.gameObject.SetActive(true);
 			}
 			// The old thumbnail is hidden and the spinner shown. If the level has no thumbnail
-			// URL, nothing is downloaded and the spinner stays visible.
+			// URL, nothing is downloaded and the placeholder is shown instead.
 			thumbnailImage.gameObject.SetActive(false);
 			thumbnailSpinner.show();
 			if (!string.IsNullOrEmpty(level.thumbnail_url)) {
 				downloadCoroutine = downloadThumbnailRoutine(level);
 				StartCoroutine(downloadCoroutine);
+			}
+			else {
+				thumbnailImage.sprite = thumbnailPlaceholder;
+				thumbnailImage.gameObject.SetActive(true);
+				thumbnailSpinner.hide();
 			}
 		}
 
@@ -106,9 +111,9 @@ namespace World {
 				yield break;
 			}
 			var size = new Vector2(request.thumbnail.width, request.thumbnail.height);
-			// Uses the whole texture with its pivot at the centre. For example, a 256x128 texture
-			// gets its pivot at (128, 64).
-			thumbnailImage.sprite = Sprite.Create(request.thumbnail, new Rect(Vector2.zero, size), size / 2);
+			// Uses the whole texture with its pivot at the centre; the pivot is relative to the
+			// sprite's rectangle, so (0.5, 0.5) whatever the texture's size.
+			thumbnailImage.sprite = Sprite.Create(request.thumbnail, new Rect(Vector2.zero, size), new Vector2(0.5f, 0.5f));
 			thumbnailImage.gameObject.SetActive(true);
 			thumbnailSpinner.hide();
 		}

@@ -216,11 +216,12 @@ internal class LevelBrowserUI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Expects an entry to be selected; the first loaded entry is always auto-selected.
+    /// Does nothing while no entry is selected, as between clear() and the first loaded entry, which
+    /// is always auto-selected, or when the list is empty.
     /// </summary>
     public void playButtonPressed() {
-        if (levelDownloadCoroutine != null) {
-            // already trying to download a level
+        if (levelDownloadCoroutine != null || selectedEntry == null) {
+            // already trying to download a level, or nothing to play
             return;
         }
 
@@ -298,6 +299,7 @@ internal class LevelBrowserUI : MonoBehaviour {
 
         // deselect on new search
         selectedEntry = null;
+        detailsPane.gameObject.SetActive(false);
         
         // clear out old pages
         pagination = new Server.APIPagination();
