@@ -395,13 +395,13 @@ public sealed class DataSync {
 		Rating localRating = data.ratingForWorld(worldId);
 		string stringCloudRating = cloud.cloudValue("world_rating_" + worldId.id);
 		if (string.IsNullOrEmpty(stringCloudRating)) {
-			data.setRatingForWorld(worldId, localRating);
+			cloud.setCloudValue("world_rating_" + worldId.id, "" + (int)localRating);
 			return;
 		}
 
 		int intCloudRating;
 		if (!int.TryParse(stringCloudRating, out intCloudRating)) {
-			data.setRatingForWorld(worldId, localRating);
+			cloud.setCloudValue("world_rating_" + worldId.id, "" + (int)localRating);
 			return;
 		}
 		Rating cloudRating = (Rating)intCloudRating;
@@ -462,12 +462,12 @@ public sealed class DataSync {
 
 			if (devId == deviceId) {
 				// Check for changes
-				int localCoins = PlayerPrefs.GetInt("coins");
-				if (totalCoins != localCoins) {
+				int localCoins = data.getSaveFile().coins;
+				if (currentCoins != localCoins) {
 					registerDeviceIfNeeded();
-					cloud.setCloudValue("coins_" + deviceID(), "" + PlayerPrefs.GetInt("coins"));
-					checkedEquality = true;
+					cloud.setCloudValue("coins_" + deviceID(), "" + localCoins);
 				}
+				checkedEquality = true;
 			} else {
 				totalCoins += currentCoins;
 			}
@@ -475,7 +475,7 @@ public sealed class DataSync {
 
 		if (!checkedEquality) {
 			registerDeviceIfNeeded();
-			cloud.setCloudValue("coins_" + deviceID(), "" + PlayerPrefs.GetInt("coins"));
+			cloud.setCloudValue("coins_" + deviceID(), "" + data.getSaveFile().coins);
 		}
 
 		PlayerPrefs.SetInt("coins_cloud", totalCoins);

@@ -106,6 +106,9 @@ class SteamFileSaver : FileSaver {
 		formatter.Serialize(stream, save);
 		byte[] bytes = stream.GetBuffer();
         bool result = remoteStorage.WriteBytes(filename, bytes);
+        if (!result) {
+            Debug.LogError("Failed to write save file");
+        }
     }
 
     public override void resetData() {

@@ -117,6 +117,9 @@ public class LevelButton : MonoBehaviour, ISelectHandler, IDeselectHandler, ISub
         hatButton.setInteractable(true);
         hatImage.raycastTarget = true;
 
+        audioSource.clip = closeSound;
+        audioSource.Play();
+
         // The finger hint only fades out if it was shown; DisableOnFadeOut deactivates it once the
         // fade ends.
         if (finger.gameObject.activeSelf) {

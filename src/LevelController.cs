@@ -129,7 +129,7 @@ public sealed class LevelController : MonoBehaviour {
     private void Update() {
         updateTime();
         if (Debug.isDebugBuild) {
-            if (Input.GetKey("w") && Input.GetKey("i") && Input.GetKey("n")) {
+            if (Input.GetKey("w") && Input.GetKey("i") && Input.GetKeyDown("n")) {
                 winLevel(Rating.threeStars);
             }
         }

@@ -70,8 +70,9 @@ public sealed class SettingsPopup : MonoBehaviour {
 	public void showResetData() {
 		resetDataPopup.gameObject.SetActive(true);
 		resetDataPopup.StartCoroutine(resetDataPopup.countdownAccept());
-		// A listener is added each time the popup is shown. Accepting wipes all data and then goes
-		// back to the wait screen.
+		// The listener is set anew each time the popup is shown. Accepting wipes all data and then
+		// goes back to the wait screen.
+		resetDataPopup.onAccept.RemoveAllListeners();
 		resetDataPopup.onAccept.AddListener(() => {
 			Data.data().resetEverything();
 			changeScene.goToWait();

@@ -297,7 +297,7 @@ public class Wagon : MonoBehaviour {
 
 	public virtual void OnTriggerEnter(Collider other) {
 		int layer = other.gameObject.layer;
-		if ((layer & interactableLayer) > 0) {
+		if (layer == interactableLayer) {
 			return;
 		}
 		Wagon otherWagon = other.gameObject.GetComponent<Wagon>();
@@ -401,7 +401,7 @@ public class Wagon : MonoBehaviour {
 				particles.gameObject.SetActive(true);
 			}
 			else {
-				Dispatch.after(this, 0.5f, () => particles.gameObject.SetActive(false));
+				Dispatch.after(this, 0.5f, () => { if (brakeParticlesEnabled == false) particles.gameObject.SetActive(false); });
 			}
 			particles.enableEmission = enabled;
 		}

@@ -82,13 +82,15 @@ public class SaveDataTests : GameTest {
         cloud.values["coins_other"] = "30";
         data.setRating(level, Rating.oneStar);
         data.setTrainUnlocked("steam");
-        PlayerPrefs.SetInt("coins", 5);
+        data.setRatingForWorld(WorldId.winterWorld, Rating.oneStar);
+        data.changeCoins(5);
         new DataSync(data, cloud).syncGameState();
         Assert.Equal(Rating.twoStars, data.getRating(new LevelId(WorldId.grasslandsWorld, 1)));
         Assert.Equal("1", cloud.values["level_rating_4-2"]);
         Assert.True(data.worldIsUnlocked(WorldId.winterWorld));
         Assert.Equal("true", cloud.values["world_unlocked_0"]);
         Assert.Equal(Rating.threeStars, data.ratingForWorld(WorldId.grasslandsWorld));
+        Assert.Equal("1", cloud.values["world_rating_3"]);
         Assert.True(data.isTrainUnlocked("bullet"));
         Assert.Equal("true", cloud.values["train_unlocked_steam"]);
         Assert.Equal(30, PlayerPrefs.GetInt("coins_cloud"));
