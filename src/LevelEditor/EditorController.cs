@@ -269,13 +269,8 @@ public class EditorController : MonoBehaviour {
             var music = levelControl.GetComponentInChildren<AudioHandler>();
             music.playMusic(level.theme.music, true);
 
-            // Objects tagged Music follow the sound preference; with none found, the method
-            // returns early once onPlayModeChange is raised.
+            // Objects tagged Music follow the sound preference.
             var licensedSounds = GameObject.FindGameObjectsWithTag("Music");
-            if (licensedSounds.Length == 0) {
-                onPlayModeChange?.Invoke(_inPlayMode);
-                return;
-            }
             foreach (var l in licensedSounds) {
                 var audioSource = l.GetComponent<AudioSource>();
                 audioSource.enabled = (Preferences.soundsEnabled == Preferences.SoundSetting.on);
