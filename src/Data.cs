@@ -382,11 +382,11 @@ public sealed class DataSync {
 	}
 
 	void syncWorldStatusUnlocked(WorldId worldId) {
-		bool localUpdate = data.worldIsUnlocked(worldId);
-		bool cloudUpdate = cloud.cloudValue("world_unlocked_" + worldId.id) == "true";
-		if (localUpdate && !cloudUpdate) {
+		bool localUnlocked = data.worldIsUnlocked(worldId);
+		bool cloudUnlocked = cloud.cloudValue("world_unlocked_" + worldId.id) == "true";
+		if (localUnlocked && !cloudUnlocked) {
 			cloud.setCloudValue("world_unlocked_" + worldId.id, "true");
-		} else if (cloudUpdate && !localUpdate) {
+		} else if (cloudUnlocked && !localUnlocked) {
 			data.setWorldUnlocked(worldId);
 		}
 	}
@@ -416,18 +416,18 @@ public sealed class DataSync {
     void syncLevelRatings() {
         foreach (LevelInfo level in data.worldController.levels) {
 			LevelId levelId = level.levelId;
-			string localKey = "level_rating_" + levelId;
+			string cloudKey = "level_rating_" + levelId;
 			Rating localRating = data.getRating(levelId);
-			string stringCloudRating = cloud.cloudValue(localKey);
+			string stringCloudRating = cloud.cloudValue(cloudKey);
 			if (stringCloudRating == null) {
 				// No updates, yet - write to cloud
-				cloud.setCloudValue(localKey, "" + (int)localRating);
+				cloud.setCloudValue(cloudKey, "" + (int)localRating);
 			} else {
 				Rating cloudRating = (Rating)int.Parse(stringCloudRating);
 				if (cloudRating > localRating) {
 					data.setRating(levelId, cloudRating);
 				} else if (localRating > cloudRating) {
-					cloud.setCloudValue(localKey, "" + (int)localRating);
+					cloud.setCloudValue(cloudKey, "" + (int)localRating);
 				}
 			}
 		}

@@ -82,14 +82,14 @@ class SteamFileSaver : FileSaver {
 
     public override T readSaveFile<T>() {
 
-        byte[] stuff = remoteStorage.ReadBytes(filename);
+        byte[] bytes = remoteStorage.ReadBytes(filename);
 
-        if (stuff == null) {
+        if (bytes == null) {
 		    Debug.Log("Couldn't open");
 			return default(T);
         } else {
             try {
-                MemoryStream stream = new MemoryStream(stuff);
+                MemoryStream stream = new MemoryStream(bytes);
 				BinaryFormatter formatter = new BinaryFormatter();
 				return (T)formatter.Deserialize(stream);
             } catch (Exception e) {

@@ -172,26 +172,26 @@ public sealed class LevelController : MonoBehaviour {
 
     public void didCrash(Transform target) {
         // The crashed object may not carry the train itself, therefore we look in the parent and children
-        var customer_wagon = target.GetComponentInParent<Train>();
+        var crashedTrain = target.GetComponentInParent<Train>();
 
-        if (customer_wagon == null) {
-            customer_wagon = target.parent != null ? target.parent.GetComponentInChildren<Train>() : null;
+        if (crashedTrain == null) {
+            crashedTrain = target.parent != null ? target.parent.GetComponentInChildren<Train>() : null;
         }
 
         // Passengers still riding the crashed train's wagons are added as fatalities, even after
         // the level has ended.
-        if (customer_wagon != null) {
-            int num_wagons = 0;
-            foreach (Wagon wagon in customer_wagon.wagons) {
-                num_wagons += wagon.passengers;
+        if (crashedTrain != null) {
+            int passengersAboard = 0;
+            foreach (Wagon wagon in crashedTrain.wagons) {
+                passengersAboard += wagon.passengers;
             }
 
-            if (num_wagons > 0) {
-                Data.data().addFatalities(num_wagons);
+            if (passengersAboard > 0) {
+                Data.data().addFatalities(passengersAboard);
             }
         }
 
-        if (customer_wagon == null) {
+        if (crashedTrain == null) {
             Debug.Log("Crashed Train: " + target.name + " couldn't do passenger detection properly. Is this supposed to happen?");
         }
 
@@ -280,8 +280,8 @@ public sealed class LevelController : MonoBehaviour {
             return;
         }
         // The UI can refuse the pause change; then the game state is left as it was.
-        var flag = ui.setPaused(paused);
-        if (!flag) {
+        var accepted = ui.setPaused(paused);
+        if (!accepted) {
             return;
         }
         isPaused = paused;

@@ -11,7 +11,7 @@ public class TrackConnector : MonoBehaviour {
 	/// <summary>
 	/// The matches first, then nulls.
 	/// </summary>
-	public TrackConnector[] matchingConnectors2(PlayMode mode) {
+	public TrackConnector[] matchingConnectors(PlayMode mode) {
 		var matches = new TrackConnector[maxMatches];
 		bool straightOnly = GetComponent<LevelEditor.StraightTrackConnector>() != null;
 		int count = 0;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class TracksManager : MonoBehaviour {
 	public void connectAllTracks(PlayMode mode) {
 		foreach (TrackConnector connector in FindObjectsOfType<TrackConnector>()) {
-			foreach (TrackConnector match in connector.matchingConnectors2(mode)) {
+			foreach (TrackConnector match in connector.matchingConnectors(mode)) {
 				if (match == null) {
 					break;
 				}

@@ -373,22 +373,22 @@ public class Wagon : MonoBehaviour {
 				spitOutThrowout();
 			}
 		}
-		GameObject gameObject = mesh;
+		GameObject crashedMesh = mesh;
 		if (onCollisionMesh != null) {
-			gameObject.GetComponent<MeshFilter>().sharedMesh = onCollisionMesh;
+			crashedMesh.GetComponent<MeshFilter>().sharedMesh = onCollisionMesh;
 		}
-		gameObject.transform.SetParent(crashParent ?? transform.parent, true);
-		gameObject.AddComponent<Rigidbody>();
-		gameObject.GetComponent<BoxCollider>().enabled = true;
-		gameObject.GetComponent<Rigidbody>().mass = (this is Car ? 0.1f : 1f);
-		gameObject.GetComponent<Rigidbody>().AddForce(transform.up * 100 * UnityEngine.Random.Range(0.5f, 2f));
-		gameObject.GetComponent<Rigidbody>().AddForce(transform.forward * 100 * UnityEngine.Random.Range(0.5f, 2f));
-		gameObject.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.rotation.eulerAngles * 0.1f);
+		crashedMesh.transform.SetParent(crashParent ?? transform.parent, true);
+		crashedMesh.AddComponent<Rigidbody>();
+		crashedMesh.GetComponent<BoxCollider>().enabled = true;
+		crashedMesh.GetComponent<Rigidbody>().mass = (this is Car ? 0.1f : 1f);
+		crashedMesh.GetComponent<Rigidbody>().AddForce(transform.up * 100 * UnityEngine.Random.Range(0.5f, 2f));
+		crashedMesh.GetComponent<Rigidbody>().AddForce(transform.forward * 100 * UnityEngine.Random.Range(0.5f, 2f));
+		crashedMesh.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.rotation.eulerAngles * 0.1f);
 		if (wagon != null) {
 			wagon.crash();
 		}
 		Destroy(this.gameObject);
-		return gameObject;
+		return crashedMesh;
 	}
 
 	public void setBrakeParticles(bool enabled) {

@@ -21,8 +21,8 @@ public class WaitScreen : MonoBehaviour {
 		// applied again and decide the final resolution.
 		Screen.SetResolution(1280, 720, Screen.fullScreen);
 		yield return new WaitForEndOfFrame();
-		GraphicsSettings save = Data.data().getSaveFile().graphics;
-		Camera.main.GetComponent<ChangeGraphicsSettings>().applyGraphicsSettings(save);
+		GraphicsSettings graphics = Data.data().getSaveFile().graphics;
+		Camera.main.GetComponent<ChangeGraphicsSettings>().applyGraphicsSettings(graphics);
 	}
 
 	void onVideoDone(VideoPlayer player) {

@@ -12,10 +12,10 @@ public sealed class WorldCompleteScreen : MonoBehaviour
     public void show(Rating rating, string trophyId)
     {
         // Rating.notCompleted yields null here, so show expects a rating of one to three stars.
-        string bronzify = (rating == Rating.oneStar) ? "bronzify" : (rating == Rating.twoStars) ? "silverify" : (rating == Rating.threeStars) ? "goldify" : null;
+        string metalKey = (rating == Rating.oneStar) ? "bronzify" : (rating == Rating.twoStars) ? "silverify" : (rating == Rating.threeStars) ? "goldify" : null;
 
         string trophyName = ("trophy " + trophyId).localized ();
-		string result = string.Format (bronzify.localized (), trophyName);
+		string result = string.Format (metalKey.localized (), trophyName);
         this.title.text = string.Format("trophy achieved".localized(), result);
         // The key number comes from the enum value, 1 to 3.
         this.subtitle.text = ("completed region " + (int) rating).localized();

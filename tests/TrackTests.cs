@@ -110,13 +110,13 @@ public class TrackTests : GameTest {
         Assert.Equal(pa[2], pa[1].nextPoint(pa[0]));
         Assert.Equal(pa[0], pa[1].nextPoint(pa[2]));
         var end = a.GetComponent<TrackPiece>().endConnector;
-        var matches = end.matchingConnectors2(PlayMode.classic);
+        var matches = end.matchingConnectors(PlayMode.classic);
         Assert.Equal(b.GetComponent<TrackPiece>().startConnector, matches[0]);
         Assert.All(matches.Skip(1), m => Assert.Null(m));
         end.gameObject.AddComponent<LevelEditor.StraightTrackConnector>();
-        Assert.Null(end.matchingConnectors2(PlayMode.classic)[0]);
+        Assert.Null(end.matchingConnectors(PlayMode.classic)[0]);
         b.AddComponent<LevelEditor.StraightTrack>();
-        Assert.NotNull(end.matchingConnectors2(PlayMode.classic)[0]);
+        Assert.NotNull(end.matchingConnectors(PlayMode.classic)[0]);
         end.connectTo(matches[0]);
         Assert.Equal(pb[0], pa[2].nextPoint(pa[1]));
         Assert.Equal(pa[2], pb[0].nextPoint(pb[1]));

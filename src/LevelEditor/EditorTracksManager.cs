@@ -174,7 +174,7 @@ namespace LevelEditor {
 		}
 
 		private List<TrackConnector> matchingConnectorsSorted(TrackConnector connector) {
-			var matches = connector.matchingConnectors2(PlayMode.levelEditor).Where(match => match != null).ToList();
+			var matches = connector.matchingConnectors(PlayMode.levelEditor).Where(match => match != null).ToList();
 			// Connectors are ordered by the list position of the piece that owns them, then
 			// reversed so that the newest piece connects last.
 			matches.Sort((TrackConnector c1, TrackConnector c2) => {

@@ -38,16 +38,16 @@ namespace LevelEditor
             RectTransform rect = GetComponent<RectTransform>();
             // Reset first so the conversion below works from a known anchor position.
             rect.anchoredPosition = Vector2.zero;
-            Vector2 screenPointToLocalPointInRectangle;
+            Vector2 localPoint;
             // Moves the panel over the station's on-screen position; a null camera argument is
             // correct for a Screen Space Overlay canvas.
-            if(!RectTransformUtility.ScreenPointToLocalPointInRectangle( rect, Camera.main.WorldToScreenPoint( instance.gameObject.transform.position ), null, out screenPointToLocalPointInRectangle ))
+            if(!RectTransformUtility.ScreenPointToLocalPointInRectangle( rect, Camera.main.WorldToScreenPoint( instance.gameObject.transform.position ), null, out localPoint ))
             {
                 Debug.LogError( "Station is not within UI", this );
             }
             // The position is applied even when the conversion fails, so the log is the only sign
             // the panel may be misplaced.
-            rect.anchoredPosition = screenPointToLocalPointInRectangle;
+            rect.anchoredPosition = localPoint;
 
             updateStation();
         }

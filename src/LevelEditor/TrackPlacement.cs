@@ -47,7 +47,7 @@ namespace LevelEditor
             // copy's own connectors are left out.
             foreach(var item in connectors)
             {
-                TrackConnector[] matches = item.matchingConnectors2( PlayMode.classic );
+                TrackConnector[] matches = item.matchingConnectors( PlayMode.classic );
                 if(matches[ 0 ] == null)
                 {
                     open.Add( item );
@@ -58,9 +58,9 @@ namespace LevelEditor
             // Tries a 3x3 set of offsets from -0.5 to +0.5 on X and Z, each snapped to the grid.
             for(int x = -1 ;x < 2;x++ )
             {
-                for(int y = -1 ;y < 2;y++ )
+                for(int z = -1 ;z < 2;z++ )
                 {
-                    gPiece.transform.position = origin.set( origin.x + (x * 0.5f), null, origin.z + (y * 0.5f) );
+                    gPiece.transform.position = origin.set( origin.x + (x * 0.5f), null, origin.z + (z * 0.5f) );
                     gPiece.transform.position = gPiece.transform.position.snapVectorToGrid();
 
                     // Roads need two new connector matches and other pieces need one; the counter
@@ -69,7 +69,7 @@ namespace LevelEditor
 
                     foreach(var connector in open)
                     {
-                        TrackConnector[] matches = connector.matchingConnectors2( PlayMode.classic );
+                        TrackConnector[] matches = connector.matchingConnectors( PlayMode.classic );
                         if(matches[ 0 ] != null)
                         {
                             minOpenMatchingConnectors--;
@@ -112,7 +112,7 @@ namespace LevelEditor
 
             foreach(var item in connectors)
             {
-                TrackConnector[] matches = item.matchingConnectors2( PlayMode.classic );
+                TrackConnector[] matches = item.matchingConnectors( PlayMode.classic );
                 // A null entry marks the end of the filled matches, so the scan stops there.
                 foreach(var match in matches)
                 {

@@ -91,17 +91,17 @@ namespace LevelEditor
             foreach(var item in cars)
             {
                 GameObject gCopy = item.correspondingObject;
-                Car insTrain = gCopy.gameObject.GetComponentInChildren<Car>();
-                if(insTrain.toPoint != null && insTrain.fromPoint != null)
+                Car car = gCopy.gameObject.GetComponentInChildren<Car>();
+                if(car.toPoint != null && car.fromPoint != null)
                 {
                     continue;
                 }
 
-                tracksManager.connectCar( item, insTrain );
-                insTrain.updatePosition();
+                tracksManager.connectCar( item, car );
+                car.updatePosition();
                 //After connecting to track snap, reset transform for better nested play
-                item.editorInstance.gameObject.transform.position = insTrain.transform.position;
-                item.editorInstance.gameObject.transform.rotation = insTrain.transform.rotation;
+                item.editorInstance.gameObject.transform.position = car.transform.position;
+                item.editorInstance.gameObject.transform.rotation = car.transform.rotation;
             } //foreach
         }
 
