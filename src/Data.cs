@@ -116,9 +116,7 @@ public class Data : MonoBehaviour {
 	}
 
     public void changeOnlinePassengersTransported(int passengersDelta) {
-        int onlinePassengersTransported = saveFile.onlinePassengersTransported;
-        onlinePassengersTransported += passengersDelta;
-        saveFile.onlinePassengersTransported = onlinePassengersTransported;
+        saveFile.onlinePassengersTransported += passengersDelta;
         saveData();
     }
 
@@ -127,9 +125,7 @@ public class Data : MonoBehaviour {
     }
 
     public void changeCoins(int coinsDelta) {
-		int coins = saveFile.coins;
-		coins += coinsDelta;
-		saveCoins(coins);
+		saveCoins(saveFile.coins + coinsDelta);
 	}
 
     void saveCoins(int coins) {

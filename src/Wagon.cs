@@ -324,7 +324,7 @@ public class Wagon : MonoBehaviour {
 	}
 
 	void spitOutPassenger(int type) {
-		GameObject passenger = (GameObject)Instantiate(personPrefab, transform.parent);
+		GameObject passenger = Instantiate(personPrefab, transform.parent);
 		passenger.GetComponent<Person>().setType(type);
 		passenger.transform.parent = mesh.transform;
 		passenger.transform.localPosition = Vector3.zero;
@@ -357,7 +357,7 @@ public class Wagon : MonoBehaviour {
 		crashed = true;
 		if (this is Train && !(this is Car)) {
 			if (explosionObject != null) {
-				GameObject explosion = (GameObject)Instantiate(explosionObject, transform.parent);
+				GameObject explosion = Instantiate(explosionObject, transform.parent);
 				explosion.transform.position = transform.position;
 			}
 		}

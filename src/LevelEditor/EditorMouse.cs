@@ -82,10 +82,9 @@ public class EditorMouse : MonoBehaviour {
             GameObject hitObject = hitInfo.collider.gameObject;
             // Matches a hit on any child collider to the placed instance that owns it; null if
             // none owns it.
-            var foundInstance = instances.Find(instance => {
+            return instances.Find(instance => {
                 return hitObject.transform.IsChildOf(instance.gameObject.transform);
             });
-            return foundInstance;
         } else {
             return null;
         }

@@ -123,8 +123,7 @@ namespace LevelEditor
             try
             {
                 var json = File.ReadAllText(path);
-                CustomLevel level = getLevelFromJson(json);
-                return level;
+                return getLevelFromJson(json);
             }
             catch (System.Exception exception)
             {
@@ -187,7 +186,7 @@ namespace LevelEditor
                 }
             }
 
-            var serializableLevel = new SerializableLevel
+            return new SerializableLevel
             {
                 version = currentVersion,
                 pieceInfos = pieceInfos.ToArray(),
@@ -196,7 +195,6 @@ namespace LevelEditor
                 properties = level.properties,
                 theme = level.theme.id
             };
-            return serializableLevel;
         }
 
         public static CustomLevel getLevelFromJson(string json)
@@ -265,8 +263,7 @@ namespace LevelEditor
                     theme = Themes.themes[0];
                 }
 
-                CustomLevel levelData = new CustomLevel(placedPieces, theme, level.properties);
-                return levelData;
+                return new CustomLevel(placedPieces, theme, level.properties);
             }
             catch (System.Exception exception)
             {
