@@ -109,7 +109,7 @@ public class WaitScreen : MonoBehaviour {
 	}
 
 	void checkFirstLevelAchievement() {
-		LevelId levelId = new LevelId(new WorldId(4), 1);
+		LevelId levelId = new LevelId(WorldId.grasslandsWorld, 1);
 		Rating rating = Data.data().getRating(levelId);
 		if (rating != Rating.notCompleted) {
 			Data.data().steam.setAchievementForLevel(levelId);
@@ -117,7 +117,7 @@ public class WaitScreen : MonoBehaviour {
 	}
 
 	void checkFirstTwoWorldsAchievement() {
-		WorldId worldId = new WorldId(2);
+		WorldId worldId = WorldId.farmlandsWorld;
 		Rating rating = Data.data().ratingForWorld(worldId);
 		if (rating != Rating.notCompleted) {
 			// Passes the world's actual rating rather than a fixed tier.
