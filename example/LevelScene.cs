@@ -126,7 +126,7 @@ namespace Example {
         }
 
         /// <summary>
-        /// A train prefab: the locomotive and its wagons side by side under one root, chained
+        /// A train prefab: the locomotive and its wagons one behind the other under one root, chained
         /// through Wagon.wagon, each with seats, a mesh with a box collider and a tap child (see wagon).
         /// </summary>
         public static GameObject trainPrefab(string name, int wagons, GameObject person, GameObject explosion) {

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// On the main camera: a click (button 0 released without a drag) taps the Interactable under the
-/// mouse; a drag pans the camera rig. Taps wait while any block is held.
+/// mouse; a drag pans the camera rig. Taps are ignored while any block is held.
 /// </summary>
 public class InputHandler : MonoBehaviour {
 	public bool selectEnabled = true;

@@ -133,7 +133,7 @@ internal class LevelBrowserUI : MonoBehaviour {
                     break;
                 default:
                     // The stars column has no server sort, so reaching here with it throws;
-                    // columnHeaderPressed never sets it because getColumnSortArrow throws first.
+                    // nothing passes it to columnHeaderPressed (starsColumnHeaderButtonPressed does nothing).
                     throw new NotImplementedException("Can't sort on this column just yet");
             }
 
